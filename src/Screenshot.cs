@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.UI;
+/// <summary>
+/// Has no members.
+/// </summary>
+public class Screenshot:MonoBehaviour{}
