@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [RequireComponent(typeof(AudioSource))]
-public class SoundPlayer : MonoBehaviour
+public class SoundEffectSetting : MonoBehaviour
 {
     public List<AudioClip> clips;
     public float minPlayInterval;

@@ -1,0 +1,6 @@
+public enum EGameMode
+{
+    FreeForAll,
+    TeamDeathmatch,
+    HandBall
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// A player's ammunition and the ball it carries. Ball ids are -1 for none; IgnoreBallID is the
+/// ball the player just threw and may not catch until they stop touching.
+/// </summary>
+public class Shots : IComponent
+{
+    public int ShotsLeft;
+    public int CarryingBallID;
+    public int IgnoreBallID;
+
+    public SpriteRenderer[] Bullets;
+    public CircleCollider2D RobRange;
+    public Transform ShootCenter;
+
+    public void Reset()
+    {
+        ShotsLeft = 0;
+        CarryingBallID = -1;
+        IgnoreBallID = -1;
+    }
+
+    public void Release()
+    {
+        Bullets = null;
+        RobRange = null;
+        ShootCenter = null;
+    }
+
+    /// <summary>
+    /// True once the player holds as many shots as a character can carry.
+    /// </summary>
+    public bool MaxedOut()
+    {
+        return ShotsLeft >= Game.Assets.CharacterSettings.MaxAmunition;
+    }
+}

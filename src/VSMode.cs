@@ -1,0 +1,9 @@
+/// <summary>
+/// Versus mode reported to analytics.
+/// </summary>
+public enum VSMode
+{
+    FreeForAll,
+    TeamDeathmatch,
+    HandBall
+}
