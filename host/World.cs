@@ -28,11 +28,8 @@ public static class World
 	{
 		assets = null;
 		Rounds.Clear();
+		// Players pass through each other.
 		Physics2D.IgnoreLayerCollision(PlayerLayer, PlayerLayer);
-		Physics2D.IgnoreLayerCollision(PlayerLayer, BulletLayer);
-		Physics2D.IgnoreLayerCollision(BulletLayer, BulletLayer);
-		Physics2D.IgnoreLayerCollision(BulletLayer, LevelLayer);
-		Physics2D.IgnoreLayerCollision(BallLayer, BulletLayer);
 		SceneManager.RegisterScene(MainScene, 0, s => BuildMain());
 		foreach (var level in Levels)
 		{

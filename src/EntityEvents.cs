@@ -23,9 +23,14 @@ public class BulletShootEvent : IGameEvent
     }
     public void Execute(LevelObjects level)
     {
-        // -1 marks "no shooter". In that case this event creates no bullet at all.
+        // -1 marks "no shooter", e.g. a turret: its bullet belongs to no team and looks like the
+        // bullet prefab.
         int teamID = -1;
-        if (ShooterID != -1)
+        if (ShooterID == -1)
+        {
+            CreateEntity.Bullet(level, BulletID, Position, Direction, ShooterID, teamID, Game.Assets.Bullet.Renderer.sprite, Color.white);
+        }
+        else
         {
             Entity shooter;
             if (level.GetEntity(ShooterID, out shooter))

@@ -87,8 +87,30 @@ public class Heatmap : MonoBehaviour
 		File.WriteAllText(path, resultStrBuilder.ToString());
 	}
 
+	/// <summary>
+	/// While recording, takes one sample per player of the running level every sampleInterval.
+	/// </summary>
 	void Update()
 	{
+		realtimeSinceStartup = Time.realtimeSinceStartup;
+		if (!record || Time.time < lastSampleTime + sampleInterval || Game.State != EGameState.Play || Game.References.PlayState.Level.State != LevelState.Playing)
+		{
+			return;
+		}
+		lastSampleTime = Time.time;
+
+		PlayerInstanceList players = Game.References.PlayState.Level.Objects.Entities.PlayerInstances;
+		for (int i = 0; i < players.Count; i++)
+		{
+			Vector2 position = players.PlayerInstances[i].Player.Root.position;
+			positionSamples.Add(new PositionSample { PlayerID = players.IDs[i], position = position, interval = sampleInterval });
+			if (!boundsSet)
+			{
+				bounds = new Bounds(position, Vector3.zero);
+				boundsSet = true;
+			}
+			bounds.Encapsulate(position);
+		}
 	}
 
 	void DisplayHeatmap()

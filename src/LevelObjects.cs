@@ -158,6 +158,7 @@ public class LevelObjects
 		{
 			CameraSystem.SmoothMove(Entities.CameraTargets, MainCamera, Game.Assets.DefaultCamerSetting, ref MainCameraVelocity);
 		}
+		CameraSystem.UpdateBackgrounds(MainCamera, DefaultCameraPosition, Entities.LevelBackgrounds);
 	}
 
 	public void EventExeption(string message, params object[] parameters)

@@ -159,12 +159,13 @@ public static class TimeManager
     public static void UpdateTime(LocalTimeScaleList timeScales)
     {
         // Each entity accumulates its own clock, e.g. 0.02 s of frame time at scale 0.2 adds
-        // 0.004.
+        // 0.004, which is also its local delta time for this frame.
         float time = Time.deltaTime;
         for (int i = 0; i < timeScales.Count; i++)
         {
             LocalTimeScale timeScale = timeScales.LocalTimeScales[i];
-            timeScale.Time += time * timeScale.Scale;
+            timeScale.DeltaTime = time * timeScale.Scale;
+            timeScale.Time += timeScale.DeltaTime;
         }
     }
 

@@ -1,0 +1,124 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The joins between the game's parts that issue 4 mended, and the two debug behaviours.</summary>
+public class JoinTests : HostTest
+{
+	static Transform BulletAt(Level level, Vector2 position, Vector2 direction)
+	{
+		var objects = level.Objects;
+		int id = objects.GetClientID();
+		return CreateEntity.Bullet(objects, id, position, direction, -1, -1, null, Color.white).GetComponent<Bullet>().Reference.transform;
+	}
+
+	[Fact]
+	public void BulletsTravelOnTheirLocalTimeAndSlowDownInsideAnOpenSphere()
+	{
+		var level = PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
+		var free = BulletAt(level, new Vector2(3, 0), Vector2.right);
+		var start = free.position;
+		Host.Frames(1);
+		Assert.Equal(Game.Assets.Modifier.BulletSpeed * Host.FrameTime, free.position.x - start.x, 3);
+
+		// A bullet of no team beside a player opens that player's sphere, which then slows it.
+		var player = level.Objects.Entities.PlayerInstances.PlayerInstances[0].Player.Root.position;
+		var near = BulletAt(level, (Vector2)player + new Vector2(1.5f, 1), Vector2.up);
+		Host.Frames(4);
+		float before = near.position.y;
+		Host.Frames(1);
+		Assert.Equal(Game.Assets.Modifier.BulletSpeed * Host.FrameTime * TimeManager.SLOMOTION_TIME_SCALE, near.position.y - before, 3);
+	}
+
+	[Fact]
+	public void TheTurretShootsAfterItsStartDelayAndThenEveryInterval()
+	{
+		var level = PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
+		var turret = level.LevelReferences.TuretReferences[0];
+		var bullets = level.Objects.Entities.BulletTimeTeams;
+		Host.Frames((int)(turret.StartDelay / Host.FrameTime) - 2);
+		Assert.Equal(0, bullets.Count);
+		Host.Frames(4);
+		Assert.Equal(1, bullets.Count);
+		Assert.Equal(-1, bullets.Bullets[0].ShooterID);
+		Assert.True((bullets.Bullets[0].Direction - Vector2.right).magnitude < 1e-4f);
+		// The first bullet has hit the far wall by then; the new one has just left the turret.
+		Host.Frames((int)(turret.ShotInterval / Host.FrameTime));
+		Assert.Equal(1, bullets.Count);
+		Assert.True(bullets.Bullets[0].Reference.transform.position.x < turret.transform.position.x + 1);
+	}
+
+	[Fact]
+	public void ABackgroundFollowsTheCameraAtItsSpeed()
+	{
+		var level = PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
+		var background = level.LevelReferences.Backgrounds[0];
+		level.Camera.transform.position += new Vector3(4, 2, 0);
+		Host.Frames(1);
+		var cameraShift = level.Camera.transform.position - level.Objects.DefaultCameraPosition.Position;
+		cameraShift.z = 0;
+		Assert.True(cameraShift.magnitude > 1);
+		Assert.Equal(background.StartPosition + cameraShift * 0.5f, background.Target.position);
+	}
+
+	[Fact]
+	public void AHeatmapRecordingARoundWritesOneLinePerSample()
+	{
+		PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
+		var folder = Path.Combine(Directory.GetParent(Application.dataPath).ToString(), "Heatmaps");
+		var heatmap = new GameObject("Heatmap").AddComponent<Heatmap>();
+		heatmap.sampleInterval = 0.5f;
+		Host.Frames(62);
+		heatmap.gameObject.SetActive(false);
+		var files = Directory.GetFiles(folder, "*.hmp");
+		var lines = File.ReadAllLines(files[0]);
+		Directory.Delete(folder, true);
+		Assert.Single(files);
+		// Two samples (at 0.5 s and 1 s) of each of the two players.
+		Assert.Equal(4, lines.Length);
+	}
+
+	[Fact]
+	public void TheBubbleMeshEndsAtTheWallsItsRaysHitAndAtItsRadiusElsewhere()
+	{
+		Start();
+		var wall = new GameObject("Wall");
+		wall.transform.position = new Vector3(3, 0, 0);
+		wall.AddComponent<BoxCollider2D>().size = new Vector2(2, 20);
+		var bubble = new GameObject("Bubble").AddComponent<BubleTest>();
+		bubble.Resolution = 4;
+		bubble.Radius = 5;
+		bubble.Mesh = bubble.gameObject.AddComponent<MeshFilter>();
+		Host.Frames(2);
+		var vertices = bubble.Mesh.mesh.vertices;
+		Assert.Equal(5, vertices.Length);
+		Assert.Contains(vertices, v => Mathf.Abs(v.x - 2) < 1e-4f && Mathf.Abs(v.y) < 1e-4f);
+		Assert.Contains(vertices, v => Mathf.Abs(v.x + 5) < 1e-4f && Mathf.Abs(v.y) < 1e-4f);
+	}
+
+	[Theory]
+	[InlineData(4, true)]
+	[InlineData(-4, false)]
+	public void CollisionDetectionFindsWhenTwoMovingSpheresTouch(float target2Y, bool touching)
+	{
+		Start();
+		Transform At(string name, float x, float y)
+		{
+			var t = new GameObject(name).transform;
+			t.position = new Vector3(x, y, 0);
+			return t;
+		}
+		var test = new GameObject("Collision").AddComponent<CollisionDetectionTest>();
+		test.Sphere1 = At("Sphere 1", -4, 0);
+		test.Target1 = At("Target 1", 4, 0);
+		test.Sphere2 = At("Sphere 2", 0, -4);
+		test.Target2 = At("Target 2", 0, target2Y);
+		Host.Frames(2);
+		T Field<T>(string name) => (T)typeof(CollisionDetectionTest).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(test);
+		Assert.Equal(touching, Field<bool>("isTouching"));
+		if (touching)
+			// Unit spheres meet when their centres are 1 apart: at t = 1/2 - 1/(8 sqrt 2).
+			Assert.Equal(0.5f - 1f / (8 * Mathf.Sqrt(2)), Field<float>("t"), 3);
+	}
+}
