@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -122,6 +123,8 @@ public class Host
 	{
 		var text = new StringBuilder();
 		text.AppendLine("State: " + Game.State);
+		if (Game.State == EGameState.Play && Game.References.PlayState.Level != null)
+			text.AppendLine("Level: " + Game.References.PlayState.Level.State);
 		foreach (var label in UnityEngine.Object.FindObjectsOfType<Text>())
 			if (label.isActiveAndEnabled && label.text.Length > 0)
 				text.AppendLine("  " + label.name + ": " + label.text);
@@ -140,18 +143,28 @@ public class Host
 		if (words.Length == 0)
 			return;
 		bool negative = words.Length > 3 && words[3] == "neg";
-		switch (words[0])
+		try
 		{
-			case "run": Frames(int.Parse(words[1])); break;
-			case "hold": Hold(int.Parse(words[1]), Action(words[2]), negative); break;
-			case "release": Release(int.Parse(words[1]), Action(words[2])); break;
-			case "tap": Tap(int.Parse(words[1]), Action(words[2]), negative); break;
-			case "key": Key(Enum.Parse<KeyCode>(words[1], true)); break;
-			case "mouse": Mouse(float.Parse(words[1]), float.Parse(words[2])); break;
-			case "click": Click(float.Parse(words[1]), float.Parse(words[2])); break;
-			case "show": Console.Write(Show()); break;
-			case "quit": Quit(); break;
-			default: Console.WriteLine("Unknown script line: " + line); break;
+			switch (words[0])
+			{
+				case "run": Frames(int.Parse(words[1])); break;
+				case "hold": Hold(int.Parse(words[1]), Action(words[2]), negative); break;
+				case "release": Release(int.Parse(words[1]), Action(words[2])); break;
+				case "tap": Tap(int.Parse(words[1]), Action(words[2]), negative); break;
+				case "key": Key(Enum.Parse<KeyCode>(words[1], true)); break;
+				case "mouse": Mouse(Number(words[1]), Number(words[2])); break;
+				case "click": Click(Number(words[1]), Number(words[2])); break;
+				case "show": Console.Write(Show()); break;
+				case "quit": Quit(); break;
+				default: Console.WriteLine("Unknown script line: " + line); break;
+			}
+		}
+		catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException)
+		{
+			// A mistyped line (unknown name, missing or bad number) is reported and skipped.
+			Console.WriteLine("Bad script line: " + line);
 		}
 	}
+
+	static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 }

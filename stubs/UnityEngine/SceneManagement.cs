@@ -12,7 +12,7 @@ namespace UnityEngine
         internal Action finish;
 
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f * (frames - framesLeft) / frames;
+        public float progress => isDone ? 1f : (float)(0.9 * (frames - framesLeft) / frames);
     }
 }
 
