@@ -9,7 +9,6 @@ public enum EInputAction
     Vertical = 1,
     Fire = 2,
     Jump = 3,
-    Dash = 4,
     Start = 5,
     Back = 6,
     Submit = 7,

@@ -9,6 +9,10 @@ public class Shots : IComponent
     public int ShotsLeft;
     public int CarryingBallID;
     public int IgnoreBallID;
+    /// <summary>
+    /// Local time from which the player may shoot again.
+    /// </summary>
+    public float NextShotTime;
 
     public SpriteRenderer[] Bullets;
     public CircleCollider2D RobRange;
@@ -19,6 +23,7 @@ public class Shots : IComponent
         ShotsLeft = 0;
         CarryingBallID = -1;
         IgnoreBallID = -1;
+        NextShotTime = 0;
     }
 
     public void Release()
