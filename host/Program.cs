@@ -131,6 +131,13 @@ public class Host
 		foreach (var body in UnityEngine.Object.FindObjectsOfType<Rigidbody2D>())
 			if (body.gameObject.activeInHierarchy && body.simulated)
 				text.AppendLine("  body " + body.name + " at " + body.position.ToString("F2"));
+		// Players with their team colour, shots left (the icons shown) and an open slow-motion sphere.
+		foreach (var player in UnityEngine.Object.FindObjectsOfType<PlayerReferences>())
+			if (player.gameObject.activeInHierarchy)
+				text.AppendLine("  player at " + ((Vector2)player.Root.position).ToString("F2") + " colour " + player.Bullets[0].color + " shots " + player.Bullets.Count(b => b.enabled) + (player.SlomotionSphere.activeSelf ? " sphere open" : ""));
+		foreach (var bullet in UnityEngine.Object.FindObjectsOfType<BulletReference>())
+			if (bullet.gameObject.activeInHierarchy)
+				text.AppendLine("  bullet at " + ((Vector2)bullet.transform.position).ToString("F2"));
 		return text.ToString();
 	}
 

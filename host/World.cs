@@ -229,7 +229,8 @@ public static class World
 		}
 		references.WallColliders = walls.ToArray();
 
-		references.Spawnpoints = new[] { Spawn(root, new Vector2(-14, -7)), Spawn(root, new Vector2(14, -7)), Spawn(root, new Vector2(-7, -7)), Spawn(root, new Vector2(7, -7)) };
+		// The outer spawn points stand in the team zones, so there they are for that zone's team only.
+		references.Spawnpoints = new[] { Spawn(root, new Vector2(-14, -7), zones ? 0 : -1), Spawn(root, new Vector2(14, -7), zones ? 1 : -1), Spawn(root, new Vector2(-7, -7)), Spawn(root, new Vector2(7, -7)) };
 
 		var ammunition = Go("Ammunition", root.transform, new Vector2(-5, -8.5f));
 		var pack = Add<AmunitionReference>(ammunition);
@@ -275,6 +276,8 @@ public static class World
 			return references;
 		}
 
+		if (!first)
+			return references;
 		var turret = Go("Turret", root.transform, new Vector2(-17, 8));
 		turret.transform.rotation = Quaternion.Euler(0, 0, -90);
 		var turretReference = Add<TuretReference>(turret);
@@ -296,7 +299,7 @@ public static class World
 		return box;
 	}
 
-	static SpawnPoint Spawn(GameObject root, Vector2 position) => new SpawnPoint { Transform = Go("Spawn Point", root.transform, position).transform };
+	static SpawnPoint Spawn(GameObject root, Vector2 position, int team = -1) => new SpawnPoint { Transform = Go("Spawn Point", root.transform, position).transform, ID = team };
 
 	static TeamAssignment Zone(GameObject root, string name, Vector2 position, int team)
 	{
@@ -405,6 +408,11 @@ public static class World
 			var deathSystems = Add<ParticleSystems>(death);
 			deathSystems.Type = ParticleType.Death;
 			deathSystems.Systems = new[] { Add<ParticleSystem>(death) };
+			// A burst: it stops by itself, so its entity is cleaned up and the system pooled again.
+			var deathMain = deathSystems.Systems[0].main;
+			deathMain.loop = false;
+			deathMain.duration = 0.5f;
+			deathMain.startLifetime = 1;
 			a.ParticleSystems = new EnumParticleSystemsList { list = new List<ParticleSystems> { null, deathSystems }, enumType = typeof(ParticleType) };
 
 			var impact = Go("Impact Particle");
@@ -471,9 +479,10 @@ public static class World
 		var parts = new List<MeshFilter>();
 		foreach (var (part, py) in new[] { ("Head", 1.5f), ("Body", 0.9f), ("Legs", 0.3f) })
 		{
-			var go = Go(name + " " + part, root.transform, new Vector2(0, py));
+			// Spine's part meshes lie in the skeleton's space, each at its own height.
+			var go = Go(name + " " + part, root.transform);
 			var filter = Add<MeshFilter>(go);
-			filter.mesh = new Mesh { vertices = new[] { new Vector3(-0.3f, -0.3f), new Vector3(0.3f, -0.3f), new Vector3(0.3f, 0.3f), new Vector3(-0.3f, 0.3f) }, triangles = new[] { 0, 1, 2, 0, 2, 3 } };
+			filter.mesh = new Mesh { vertices = new[] { new Vector3(-0.3f, py - 0.3f), new Vector3(0.3f, py - 0.3f), new Vector3(0.3f, py + 0.3f), new Vector3(-0.3f, py + 0.3f) }, triangles = new[] { 0, 1, 2, 0, 2, 3 } };
 			Add<MeshRenderer>(go);
 			parts.Add(filter);
 		}

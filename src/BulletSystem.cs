@@ -105,7 +105,6 @@ public static class BulletSystem
 									e.BulletID = bullets.IDs[b];
 									e.Sound = SoundType.BulletvWallReflect;
 									events.Add(e);
-									EffectSystem.PlaySound (level, SoundType.BulletvWallReflect, position);
 									collided = true;
 									break;
 								}
@@ -184,8 +183,11 @@ public static class BulletSystem
 							{
 								bullet0.Reference.transform.position = collision.Position1;
 								// The new direction averages the push-away direction with the old
-								// heading, so the bullet glances off instead of reversing.
+								// heading, so the bullet glances off instead of reversing; only a
+								// head-on hit, where the two cancel out, reverses it.
 								bullet0.Direction = ((collision.Position1 - collision.Position2).normalized + bullet0.Direction.normalized).normalized;
+								if (bullet0.Direction == Vector2.zero)
+									bullet0.Direction = (collision.Position1 - collision.Position2).normalized;
 								bullet0.Speed *= Game.Assets.Modifier.BulletSpeedChangeOnBulletBounce;
 								collisionSoundOffset = 1;
 							}
@@ -203,6 +205,8 @@ public static class BulletSystem
 							{
 								bullet1.Reference.transform.position = collision.Position2;
 								bullet1.Direction = ((collision.Position2 - collision.Position1).normalized + bullet1.Direction.normalized).normalized;
+								if (bullet1.Direction == Vector2.zero)
+									bullet1.Direction = (collision.Position2 - collision.Position1).normalized;
 								bullet1.Speed *= Game.Assets.Modifier.BulletSpeedChangeOnBulletBounce;
 								collisionSoundOffset += 1;
 							}

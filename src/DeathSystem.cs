@@ -18,7 +18,7 @@ public static class DeathSystem
 
 		/// <summary>
 		/// Runs only when both entities still exist and the player is not already dying. A second
-		/// hit in the same frame reports an error instead of killing twice.
+		/// hit in the same frame reports an error instead of killing twice; its bullet goes all the same.
 		/// </summary>
 		public void Execute (LevelObjects level)
 		{
@@ -112,6 +112,7 @@ public static class DeathSystem
 						{
 							level.EventExeption("Ball with id {0} not found", shots.CarryingBallID);
 						}
+						shots.CarryingBallID = -1;
 					}
 
 					EffectSystem.PlaySound( level, playerSkin.DeathSound, playerInstance.Player.Root.position);
@@ -126,6 +127,7 @@ public static class DeathSystem
 				}
 				else
 				{
+					level.Entities.RemoveEntity( BulletID );
 					level.EventExeption("Player with id {0} is allready dead", PlayerID );
 				}
 			}

@@ -307,7 +307,7 @@ public class Level
 		UI.Reset();
 
 		// rank players by kill count one after the other
-		int previouseKillCount = 0;
+		int previouseKillCount = -1;
 		int rank = 0;
 
 		for (int i = 0; i < players.Count; i++)

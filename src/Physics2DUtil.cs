@@ -67,7 +67,7 @@ public static class Physics2DUtil
 	/// <summary>
 	/// Two circles start at p1 and p2 and move by v1 and v2 over the time 0..1. Returns true when
 	/// they touch within that time; t is then the first time of contact (0 if they already
-	/// overlap at the start), otherwise 1.
+	/// overlap at the start and are not moving apart), otherwise 1.
 	/// </summary>
 	public static bool ContinuesCollisonDetection(Vector2 p1, Vector2 p2, Vector2 v1, Vector2 v2, float r1, float r2, out float t)
 	{
@@ -77,14 +77,16 @@ public static class Physics2DUtil
 		float r = r1 + r2;
 
 		float c = d.sqrMagnitude - r * r;
-		if (c <= 0f)
+		float a = v.sqrMagnitude;
+		float halfB = Vector2.Dot(d, v);
+		// Circles that start in contact but move apart (e.g. two bullets that have just bounced
+		// off each other) do not touch again.
+		if (c <= 0f && halfB <= 0f)
 		{
 			t = 0f;
 			return true;
 		}
 
-		float a = v.sqrMagnitude;
-		float halfB = Vector2.Dot(d, v);
 		// Not moving towards each other: the distance only grows.
 		if (a <= 0f || halfB >= 0f)
 		{
