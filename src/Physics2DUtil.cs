@@ -6,10 +6,6 @@ using UnityEngine;
 public struct MovementCollision
 {
 	public bool Collided;
-	/// <summary>
-	/// Fraction of the frame (0..1) at which the circles first touch.
-	/// </summary>
-	public float Time;
 	public Vector2 Position1;
 	public Vector2 Position2;
 }
@@ -52,7 +48,6 @@ public static class Physics2DUtil
 			if (ContinuesCollisonDetection(from1, from2, to1 - from1, to2 - from2, radius1, radius2, out t))
 			{
 				result.Collided = true;
-				result.Time = Mathf.Lerp(start, end, t);
 				result.Position1 = Vector2.Lerp(from1, to1, t);
 				result.Position2 = Vector2.Lerp(from2, to2, t);
 				return result;

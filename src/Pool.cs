@@ -24,11 +24,6 @@ namespace RTools
 			}
 		}
 
-		public int Count
-		{
-			get { return _items.Count; }
-		}
-
 		/// <summary>
 		/// Returns the first free item, or creates a new one when all are in use.
 		/// </summary>

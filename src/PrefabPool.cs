@@ -22,11 +22,6 @@ public class PrefabPool<T> where T : Component
         }
     }
 
-    public int FreeCount
-    {
-        get { return _free.Count; }
-    }
-
     /// <summary>
     /// A free clone, or a new one when none is left; clones destroyed meanwhile (e.g. with their
     /// scene) are skipped.

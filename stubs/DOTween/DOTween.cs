@@ -1,5 +1,5 @@
 // Stand-in for DOTween's DOTween class (no DOTween here): keeps the running tweens and advances them once per frame
-// in UnityEngine.Engine.LateFrame by Time.deltaTime (unscaled when SetUpdate(true)).
+// in UnityEngine.Engine.LateFrame by Time.deltaTime.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -52,7 +52,7 @@ namespace DG.Tweening
                     t.active = false;
                     continue;
                 }
-                t.Step(t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+                t.Step(Time.deltaTime);
             }
             _tweens.RemoveAll(t => !t.active);
         }

@@ -9,12 +9,12 @@ namespace DG.Tweening
         // one generator for all shakes, so runs are repeatable
         private static System.Random _random = new System.Random(0);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
         {
             Vector3 start = Vector3.zero;
             return new Tweener(target, duration,
                 () => start = target.position,
-                p => target.position = Snap(start + (endValue - start) * p, snapping));
+                p => target.position = start + (endValue - start) * p);
         }
 
         public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
@@ -25,16 +25,12 @@ namespace DG.Tweening
                 p => target.rotation = SlerpUnclamped(start, endValue, p));
         }
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration)
         {
             Vector2 start = Vector2.zero;
             return new Tweener(target, duration,
                 () => start = target.anchoredPosition,
-                p =>
-                {
-                    Vector2 v = start + (endValue - start) * p;
-                    target.anchoredPosition = snapping ? new Vector2((float)Math.Round(v.x), (float)Math.Round(v.y)) : v;
-                });
+                p => target.anchoredPosition = start + (endValue - start) * p);
         }
 
         /// <summary>

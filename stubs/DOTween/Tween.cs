@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public delegate void TweenCallback();
     public delegate void DOSetter<in T>(T pNewValue);
 
     public abstract class Tween
@@ -13,11 +12,9 @@ namespace DG.Tweening
         internal UnityEngine.Object target;
         internal float duration;
         internal float elapsed;
-        internal bool isIndependentUpdate;
         internal bool active = true;
         internal bool linearByDefault;
         internal AnimationCurve easeCurve;
-        internal TweenCallback onComplete;
 
         private bool _started;
 
@@ -43,31 +40,7 @@ namespace DG.Tweening
             float t = duration <= 0 ? 1f : Math.Min(1f, elapsed / duration);
             Apply(Ease(t));
             if (t >= 1f)
-                Complete();
-        }
-
-        internal void Kill(bool complete)
-        {
-            if (!active)
-                return;
-            if (complete)
-            {
-                if (!_started)
-                {
-                    _started = true;
-                    Startup();
-                }
-                Apply(Ease(1f));
-                Complete();
-            }
-            active = false;
-        }
-
-        private void Complete()
-        {
-            active = false;
-            if (onComplete != null)
-                onComplete();
+                active = false;
         }
 
         private float Ease(float t)
@@ -117,28 +90,6 @@ namespace DG.Tweening
         {
             t.easeCurve = animCurve;
             return t;
-        }
-
-        /// <summary>true: the tween advances by unscaled time (ignores Time.timeScale).</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            t.isIndependentUpdate = isIndependentUpdate;
-            return t;
-        }
-
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onComplete = action;
-            return t;
-        }
-    }
-
-    public static class TweenExtensions
-    {
-        /// <summary>Stops the tween; with complete = true it first jumps to its end and calls OnComplete.</summary>
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            t.Kill(complete);
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Rewired's Player (no input devices here): each action holds one value set by the host or a test
-// (SetAxis/SetButton/SetNegativeButton); it shows from the next frame on, and Down/Up are edges between frames.
+// with SetAxis; it shows from the next frame on, and Down/Up are edges between frames.
 using System.Collections.Generic;
 
 namespace Rewired
@@ -13,30 +13,11 @@ namespace Rewired
         private readonly Dictionary<int, float> _current = new Dictionary<int, float>();
         private readonly Dictionary<int, float> _previous = new Dictionary<int, float>();
 
-        internal Player(int id)
-        {
-            this.id = id;
-            name = "Player" + id;
-        }
-
-        public int id { get; private set; }
-        public string name { get; private set; }
-
         // --- stand-in setters (host/tests); the value is read from the next frame on ---
 
         public void SetAxis(int actionId, float value)
         {
             _set[actionId] = value;
-        }
-
-        public void SetButton(int actionId, bool down)
-        {
-            _set[actionId] = down ? 1f : 0f;
-        }
-
-        public void SetNegativeButton(int actionId, bool down)
-        {
-            _set[actionId] = down ? -1f : 0f;
         }
 
         // --- Rewired API ---
@@ -59,11 +40,6 @@ namespace Rewired
         public bool GetButtonUp(int actionId)
         {
             return !(Value(_current, actionId) > BUTTON_THRESHOLD) && Value(_previous, actionId) > BUTTON_THRESHOLD;
-        }
-
-        public bool GetNegativeButton(int actionId)
-        {
-            return Value(_current, actionId) < -BUTTON_THRESHOLD;
         }
 
         public bool GetNegativeButtonDown(int actionId)

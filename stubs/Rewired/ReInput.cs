@@ -47,17 +47,12 @@ namespace Rewired
             internal PlayerHelper(int count)
             {
                 for (int i = 0; i < count; i++)
-                    _list.Add(new Player(i));
+                    _list.Add(new Player());
             }
 
             public IList<Player> Players
             {
                 get { return _list.AsReadOnly(); }
-            }
-
-            public int playerCount
-            {
-                get { return _list.Count; }
             }
 
             public Player GetPlayer(int playerId)

@@ -1,5 +1,5 @@
 // Stand-in for Spine.Unity's SkeletonAnimation and SpineAttributeBase (no Spine runtime or rendering here):
-// timeScale, an AnimationState that remembers the animation set per track, and a Skeleton with flip/scale.
+// timeScale, an AnimationState that accepts any animation, and a Skeleton with its x scale.
 using UnityEngine;
 
 namespace Spine.Unity
@@ -12,11 +12,6 @@ namespace Spine.Unity
         [System.NonSerialized] public Skeleton skeleton = new Skeleton();
         [System.NonSerialized] private Spine.AnimationState _state = new Spine.AnimationState();
 
-        public Skeleton Skeleton
-        {
-            get { return skeleton; }
-        }
-
         public Spine.AnimationState AnimationState
         {
             get { return _state; }
@@ -27,11 +22,6 @@ namespace Spine.Unity
             base.OnAttached();
             skeleton = new Skeleton();
             _state = new Spine.AnimationState();
-        }
-
-        private void Update()
-        {
-            _state.Update(Time.deltaTime * timeScale);
         }
     }
 

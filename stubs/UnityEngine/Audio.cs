@@ -7,14 +7,13 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         [SerializeField] int m_Samples;
-        [SerializeField] int m_Channels = 1;
         [SerializeField] int m_Frequency = 44100;
 
         public float length => m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            return new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
         }
     }
 

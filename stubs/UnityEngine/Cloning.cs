@@ -65,7 +65,7 @@ namespace UnityEngine
             return RuntimeHelpers.GetUninitializedObject(t);
         }
 
-        internal static Object Clone(Object original, Transform parent, bool worldSpace, (Vector3 position, Quaternion rotation)? pose)
+        internal static Object Clone(Object original, Transform parent, (Vector3 position, Quaternion rotation)? pose)
         {
             if (original is null || original.destroyed)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -104,18 +104,8 @@ namespace UnityEngine
             }
             if (parent is not null)
             {
-                Vector3 wp = rt.m_LocalPosition;
-                Quaternion wr = rt.m_LocalRotation;
-                Vector3 ws = rt.m_LocalScale;
                 rt._parent = parent;
                 parent._children.Add(rt);
-                if (worldSpace)
-                {
-                    rt.position = wp;
-                    rt.rotation = wr;
-                    Vector3 ps = parent.lossyScale;
-                    rt.m_LocalScale = new Vector3(ws.x / ps.x, ws.y / ps.y, ws.z / ps.z);
-                }
             }
             if (pose is { } p)
             {

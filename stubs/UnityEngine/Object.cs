@@ -16,8 +16,6 @@ namespace UnityEngine
 
         static bool IsNull(Object o) => o is null || o.destroyed;
 
-        public static implicit operator bool(Object o) => !IsNull(o);
-
         public static bool operator ==(Object a, Object b)
         {
             bool an = IsNull(a), bn = IsNull(b);
@@ -32,28 +30,18 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Cloner.Clone(original, null, false, null);
+            return (T)Cloner.Clone(original, null, null);
         }
 
         /// <summary>Keeps the original's local position, rotation and scale under the new parent.</summary>
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Cloner.Clone(original, parent, false, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, instantiateInWorldSpace, null);
+            return (T)Cloner.Clone(original, parent, null);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Cloner.Clone(original, null, true, (position, rotation));
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Cloner.Clone(original, parent, true, (position, rotation));
+            return (T)Cloner.Clone(original, null, (position, rotation));
         }
 
         /// <summary>Takes effect at the end of the frame in which t seconds (game time) have passed.</summary>
@@ -61,11 +49,6 @@ namespace UnityEngine
         {
             if (!IsNull(obj))
                 Engine.ScheduleDestroy(obj, t);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            Engine.DestroyNow(obj);
         }
 
         public static T FindObjectOfType<T>() where T : Object
@@ -130,7 +113,6 @@ namespace UnityEngine
         }
 
         public Transform transform => _transform;
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
 
         /// <summary>False for assets (prefabs), which are in no scene.</summary>
@@ -146,8 +128,6 @@ namespace UnityEngine
                 return true;
             }
         }
-
-        public SceneManagement.Scene scene => new SceneManagement.Scene(Root.sceneData);
 
         internal GameObject Root
         {
@@ -171,8 +151,6 @@ namespace UnityEngine
             Engine.Refresh(this);
         }
 
-        public bool CompareTag(string tag) => this.tag == tag;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type componentType)
@@ -180,9 +158,8 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(componentType))
                 return componentType == typeof(RectTransform) ? Engine.MakeRectTransform(this) : _transform;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) is null)
-                        AddComponent(t);
+                if (GetComponent(req.m_Type0) is null)
+                    AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Cloner.ApplySerializedDefaults(c);
             c._gameObject = this;
@@ -209,18 +186,9 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
+        public T GetComponentInChildren<T>()
         {
-            List<T> result = new List<T>();
-            foreach (Component c in components)
-                if (c is T t)
-                    result.Add(t);
-            return result.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
+            T[] all = GetComponentsInChildren<T>(false);
             return all.Length > 0 ? all[0] : default;
         }
 
@@ -242,19 +210,6 @@ namespace UnityEngine
             foreach (Transform child in go._transform._children)
                 Collect(child._gameObject, includeInactive, result);
         }
-
-        public T GetComponentInParent<T>(bool includeInactive = false)
-        {
-            for (Transform t = _transform; t is not null; t = t._parent)
-            {
-                if (!includeInactive && !t._gameObject.activeInHierarchy)
-                    continue;
-                T found = t._gameObject.GetComponent<T>();
-                if (found != null)
-                    return found;
-            }
-            return default;
-        }
     }
 
     public class Component : Object
@@ -270,15 +225,10 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject._transform;
         public override string name { get => _gameObject?.name ?? base.name; set => _gameObject.name = value; }
-        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
-        public bool CompareTag(string tag) => _gameObject.tag == tag;
 
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>(bool includeInactive = false) => _gameObject.GetComponentInParent<T>(includeInactive);
 
         /// <summary>Hook for other stand-ins: the component became part of a scene (after AddComponent, scene building, or an Instantiate clone's field copy).</summary>
         internal virtual void OnAttached() { }
@@ -334,23 +284,6 @@ namespace UnityEngine
             if (c.done)
                 coroutines.Remove(c);
             return c;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine is null || coroutines == null)
-                return;
-            routine.done = true;
-            coroutines.Remove(routine);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            if (coroutines == null)
-                return;
-            foreach (Coroutine c in coroutines.ToArray())
-                if (c.Starts(routine))
-                    StopCoroutine(c);
         }
 
         public void StopAllCoroutines()
@@ -413,14 +346,6 @@ namespace UnityEngine
         internal int lastStepFrame = -1;
 
         internal Coroutine(IEnumerator routine) { _stack.Push(routine); }
-
-        internal bool Starts(IEnumerator routine)
-        {
-            IEnumerator bottom = null;
-            foreach (IEnumerator e in _stack)
-                bottom = e;
-            return ReferenceEquals(bottom, routine);
-        }
 
         internal void Step()
         {

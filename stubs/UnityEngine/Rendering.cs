@@ -6,7 +6,6 @@ namespace UnityEngine
     /// <summary>Orthographic only: the view is orthographicSize * 2 high and aspect times that wide, centred on the camera.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         [SerializeField] float m_Aspect;
 
@@ -15,18 +14,6 @@ namespace UnityEngine
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
 
-        /// <summary>The first enabled camera tagged "MainCamera" in a loaded scene.</summary>
-        public static Camera main
-        {
-            get
-            {
-                foreach (Camera c in FindObjectsOfType<Camera>())
-                    if (c.isActiveAndEnabled && c.CompareTag("MainCamera"))
-                        return c;
-                return null;
-            }
-        }
-
         /// <summary>z of the result's input is the distance in front of the camera.</summary>
         public Vector3 ViewportToWorldPoint(Vector3 p)
         {
@@ -34,19 +21,7 @@ namespace UnityEngine
             return transform.position + transform.rotation * local;
         }
 
-        public Vector3 WorldToViewportPoint(Vector3 p)
-        {
-            Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
-            return new Vector3(local.x / (2f * orthographicSize * aspect) + 0.5f, local.y / (2f * orthographicSize) + 0.5f, local.z);
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 p) => ViewportToWorldPoint(new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z));
-
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 v = WorldToViewportPoint(p);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
     }
 
     public class Renderer : Component
@@ -124,39 +99,21 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Keeps no pixels: nothing is drawn.</summary>
     public class Texture2D : Object
     {
-        public int width { get; }
-        public int height { get; }
-        [SerializeField] Color[] m_Pixels;
+        public Texture2D(int width, int height) { }
 
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-            m_Pixels = new Color[width * height];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height)
-                m_Pixels[x + y * width] = color;
-        }
+        public void SetPixel(int x, int y, Color color) { }
 
         public void Apply() { }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        /// <summary>In pixels from the rect's lower left corner.</summary>
-        public Vector2 pivot { get; private set; }
-
-        /// <summary>pivot is given relative to the rect (0..1).</summary>
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size) };
+            return new Sprite();
         }
     }
 
@@ -199,7 +156,7 @@ namespace UnityEngine
     /// <summary>
     /// No particles are simulated: a played system runs its time (scaled game time times simulationSpeed);
     /// a non-looping one stops playing after duration plus startLifetime. Deactivating stops it;
-    /// activating plays it if playOnAwake.
+    /// activating plays it.
     /// </summary>
     public class ParticleSystem : Component, IPlayback
     {
@@ -207,7 +164,6 @@ namespace UnityEngine
         [SerializeField] bool m_Loop = true;
         [SerializeField] float m_StartLifetime = 5f;
         [SerializeField] float m_SimulationSpeed = 1f;
-        [SerializeField] bool m_PlayOnAwake = true;
         [NonSerialized] bool _playing;
 
         public MainModule main => new MainModule(this);
@@ -224,7 +180,6 @@ namespace UnityEngine
             public bool loop { get => _system.m_Loop; set => _system.m_Loop = value; }
             public MinMaxCurve startLifetime { get => _system.m_StartLifetime; set => _system.m_StartLifetime = value.constant; }
             public float simulationSpeed { get => _system.m_SimulationSpeed; set => _system.m_SimulationSpeed = value; }
-            public bool playOnAwake { get => _system.m_PlayOnAwake; set => _system.m_PlayOnAwake = value; }
         }
 
         public struct MinMaxCurve
@@ -248,12 +203,6 @@ namespace UnityEngine
             }
         }
 
-        public void Stop(bool withChildren = true)
-        {
-            foreach (ParticleSystem ps in Family(withChildren))
-                ps._playing = false;
-        }
-
         /// <summary>Emits nothing (no particles are simulated).</summary>
         public void Emit(int count) { }
 
@@ -264,9 +213,9 @@ namespace UnityEngine
 
         internal override void OnEngineEnable(bool on)
         {
-            if (on && m_PlayOnAwake)
+            if (on)
                 Play(false);
-            else if (!on)
+            else
                 _playing = false;
         }
 

@@ -23,20 +23,18 @@ namespace UnityEngine.SceneManagement
     internal sealed class SceneData
     {
         public string name;
-        public int buildIndex;
         /// <summary>False while its builder runs; objects awake when it becomes true.</summary>
         public bool loaded;
         public bool unloading;
     }
 
-    public struct Scene : IEquatable<Scene>
+    public struct Scene
     {
         internal readonly SceneData data;
 
         internal Scene(SceneData data) { this.data = data; }
 
         public string name => data?.name;
-        public int buildIndex => data?.buildIndex ?? -1;
         public bool isLoaded => data is { loaded: true };
 
         /// <summary>Root objects of the scene in creation order.</summary>
@@ -49,12 +47,6 @@ namespace UnityEngine.SceneManagement
                         roots.Add(go);
             return roots.ToArray();
         }
-
-        public static bool operator ==(Scene a, Scene b) => a.data == b.data;
-        public static bool operator !=(Scene a, Scene b) => a.data != b.data;
-        public bool Equals(Scene other) => data == other.data;
-        public override bool Equals(object other) => other is Scene s && Equals(s);
-        public override int GetHashCode() => data?.GetHashCode() ?? 0;
     }
 
     public static class SceneManager
@@ -78,7 +70,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (_active == null)
                 {
-                    _active = new SceneData { name = "Untitled", buildIndex = -1, loaded = true };
+                    _active = new SceneData { name = "Untitled", loaded = true };
                     _scenes.Add(_active);
                 }
                 return _active;
@@ -110,10 +102,9 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name) => new Scene(_scenes.Find(s => s.name == name));
 
         /// <summary>Takes effect at the end of the current frame.</summary>
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(Find(sceneName, -1), mode, 1);
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(Find(null, sceneBuildIndex), mode, 1);
+        public static void LoadScene(string sceneName) => Load(Find(sceneName, -1), LoadSceneMode.Single, 1);
+        public static void LoadScene(int sceneBuildIndex) => Load(Find(null, sceneBuildIndex), LoadSceneMode.Single, 1);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(Find(sceneName, -1), mode, LoadFrames);
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(Find(null, sceneBuildIndex), mode, LoadFrames);
 
         public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
@@ -150,10 +141,10 @@ namespace UnityEngine.SceneManagement
         {
             if (scene is not { } s)
                 return null;
-            return NewOperation(frames, () => Build(s.name, s.buildIndex, s.build, mode));
+            return NewOperation(frames, () => Build(s.name, s.build, mode));
         }
 
-        static void Build(string name, int buildIndex, Action<Scene> build, LoadSceneMode mode)
+        static void Build(string name, Action<Scene> build, LoadSceneMode mode)
         {
             if (mode == LoadSceneMode.Single)
             {
@@ -161,7 +152,7 @@ namespace UnityEngine.SceneManagement
                     Unload(old);
                 _active = null;
             }
-            SceneData data = new SceneData { name = name, buildIndex = buildIndex };
+            SceneData data = new SceneData { name = name };
             _scenes.Add(data);
             if (mode == LoadSceneMode.Single)
                 _active = data;

@@ -39,9 +39,6 @@ namespace UnityEngine
 
         public Transform parent { get => _parent; set => SetParent(value, true); }
 
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
-
         public void SetParent(Transform p) => SetParent(p, true);
 
         public void SetParent(Transform p, bool worldPositionStays)
@@ -93,25 +90,6 @@ namespace UnityEngine
 
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public Vector3 TransformVector(Vector3 v)
-        {
-            Vector3 local = m_LocalRotation * Vector3.Scale(m_LocalScale, v);
-            return _parent is null ? local : _parent.TransformVector(local);
-        }
-
-        /// <summary>Child by name, or by a path such as "a/b" below this transform.</summary>
-        public Transform Find(string path)
-        {
-            Transform t = this;
-            foreach (string part in path.Split('/'))
-            {
-                t = t._children.Find(c => c.name == part);
-                if (t is null)
-                    return null;
-            }
-            return t;
-        }
     }
 
     /// <summary>

@@ -7,10 +7,9 @@ namespace UnityEngine
 	{
 		public bool isTrigger;
 		public Vector2 offset;
-		public PhysicsMaterial2D sharedMaterial;
 
 		internal Shape2D _shape = new Shape2D();
-		internal List<ContactPoint2D> _contacts = new List<ContactPoint2D>();
+		internal List<Collider2D> _contacts = new List<Collider2D>();   // colliders touching in the last step
 		internal Rigidbody2D _body;   // attached body, refreshed each step
 		internal int _layer;          // layer, refreshed each step
 
@@ -18,7 +17,7 @@ namespace UnityEngine
 		{
 			base.OnAttached();
 			_shape = new Shape2D();
-			_contacts = new List<ContactPoint2D>();
+			_contacts = new List<Collider2D>();
 			_body = null;
 			Physics2D.Register(this);
 		}
@@ -72,32 +71,13 @@ namespace UnityEngine
 			}
 		}
 
-		// Material of the collider, else of its body, else Unity's default (friction 0.4, bounciness 0).
-		public float friction { get { var m = Material(attachedRigidbody); return m != null ? m.friction : 0.4f; } }
-		public float bounciness { get { var m = Material(attachedRigidbody); return m != null ? m.bounciness : 0f; } }
-
-		internal PhysicsMaterial2D Material(Rigidbody2D body)
-		{
-			return sharedMaterial != null ? sharedMaterial : body != null ? body.sharedMaterial : null;
-		}
-
 		// Contact state of the last physics step; both colliders must still be live.
 		public bool IsTouching(Collider2D collider)
 		{
 			if ((object)collider == null || !IsLive || !collider.IsLive)
 				return false;
 			foreach (var c in _contacts)
-				if ((object)c.collider == collider)
-					return true;
-			return false;
-		}
-
-		public bool IsTouchingLayers(int layerMask = Physics2D.AllLayers)
-		{
-			if (!IsLive)
-				return false;
-			foreach (var c in _contacts)
-				if (c.collider != null && c.collider.IsLive && (layerMask & (1 << c.collider.gameObject.layer)) != 0)
+				if ((object)c == collider)
 					return true;
 			return false;
 		}
@@ -105,67 +85,6 @@ namespace UnityEngine
 		public bool OverlapPoint(Vector2 point)
 		{
 			return IsLive && Geometry2D.Contains(WorldShape(), point);
-		}
-
-		public int GetContacts(ContactPoint2D[] contacts)
-		{
-			int n = 0;
-			if (IsLive)
-				foreach (var c in _contacts)
-					if (n < contacts.Length && c.collider != null && c.collider.IsLive)
-						contacts[n++] = c;
-			return n;
-		}
-
-		public int GetContacts(Collider2D[] colliders)
-		{
-			int n = 0;
-			if (IsLive)
-				foreach (var c in _contacts)
-					if (n < colliders.Length && c.collider != null && c.collider.IsLive)
-						colliders[n++] = c.collider;
-			return n;
-		}
-
-		// Colliders overlapping this one now, filtered like a query.
-		public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results)
-		{
-			if (!IsLive)
-				return 0;
-			var own = new Shape2D();
-			own.CopyFrom(WorldShape());
-			return Physics2D.Overlap(own, contactFilter.Mask, contactFilter.useTriggers, this, results);
-		}
-
-		// A ray from the collider's position (its offset point) that ignores this collider.
-		public int Raycast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = Physics2D.AllLayers)
-		{
-			return Physics2D.Cast(null, WorldPoint(offset), direction, distance, layerMask, Physics2D.queriesHitTriggers, this, null, results);
-		}
-
-		public int Raycast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity)
-		{
-			return Physics2D.Cast(null, WorldPoint(offset), direction, distance, contactFilter.Mask, contactFilter.useTriggers, this, null, results);
-		}
-
-		// Sweeps this collider's shape; centroid is the shape's centre at the hit.
-		public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true)
-		{
-			return CastShape(direction, Physics2D.AllLayers, Physics2D.queriesHitTriggers, results, distance, ignoreSiblingColliders);
-		}
-
-		public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true)
-		{
-			return CastShape(direction, contactFilter.Mask, contactFilter.useTriggers, results, distance, ignoreSiblingColliders);
-		}
-
-		int CastShape(Vector2 direction, int mask, bool triggers, RaycastHit2D[] results, float distance, bool ignoreSiblings)
-		{
-			if (!IsLive)
-				return 0;
-			var own = new Shape2D();
-			own.CopyFrom(WorldShape());
-			return Physics2D.Cast(own, own.Center, direction, distance, mask, triggers, this, ignoreSiblings ? attachedRigidbody : null, results);
 		}
 	}
 
@@ -195,61 +114,29 @@ namespace UnityEngine
 		}
 	}
 
-	// The shape is the convex hull of all path points.
+	// The shape is the convex hull of the points.
 	public sealed class PolygonCollider2D : Collider2D
 	{
-		Vector2[][] _paths = { new[] { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) } };
+		Vector2[] _points = { new Vector2(-0.5f, -0.5f), new Vector2(0.5f, -0.5f), new Vector2(0.5f, 0.5f), new Vector2(-0.5f, 0.5f) };
 		Vector2[] _hull;
 
 		public Vector2[] points
 		{
-			get { return _paths.Length > 0 ? (Vector2[])_paths[0].Clone() : new Vector2[0]; }
-			set { SetPath(0, value); }
-		}
-
-		public int pathCount
-		{
-			get { return _paths.Length; }
+			get { return (Vector2[])_points.Clone(); }
 			set
 			{
-				int old = _paths.Length;
-				System.Array.Resize(ref _paths, System.Math.Max(0, value));
-				for (int i = old; i < _paths.Length; i++)
-					_paths[i] = new Vector2[0];
+				_points = value != null ? (Vector2[])value.Clone() : new Vector2[0];
 				_hull = null;
 			}
 		}
 
-		public Vector2[] GetPath(int index)
-		{
-			return (Vector2[])_paths[index].Clone();
-		}
-
-		public void SetPath(int index, Vector2[] points)
-		{
-			if (index >= _paths.Length)
-				pathCount = index + 1;
-			_paths[index] = points != null ? (Vector2[])points.Clone() : new Vector2[0];
-			_hull = null;
-		}
-
-		public int GetTotalPointCount()
-		{
-			int n = 0;
-			foreach (var p in _paths)
-				n += p.Length;
-			return n;
-		}
-
-		internal override bool HasShape { get { return GetTotalPointCount() > 0; } }
+		internal override bool HasShape { get { return _points.Length > 0; } }
 
 		internal override void BuildShape(Shape2D s)
 		{
 			if (_hull == null)
 			{
-				var pts = new List<Vector2>();
-				foreach (var path in _paths)
-					pts.AddRange(path);
+				var pts = new List<Vector2>(_points);
 				var local = new Shape2D();
 				Geometry2D.Hull(pts, local);
 				var hull = new Vector2[local.Count];

@@ -67,16 +67,6 @@ namespace UnityEngine
 			Max += d;
 		}
 
-		public void CopyFrom(Shape2D s)
-		{
-			Clear();
-			for (int i = 0; i < s.Count; i++)
-				Add(s.V[i]);
-			R = s.R;
-			Min = s.Min;
-			Max = s.Max;
-		}
-
 		public bool BoxOverlaps(Vector2 min, Vector2 max, float margin)
 		{
 			return Min.x <= max.x + margin && min.x <= Max.x + margin && Min.y <= max.y + margin && min.y <= Max.y + margin;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Physics2D (no engine here): ray/circle/box casts, overlaps, layer collision matrix, and Simulate(step) that moves bodies and pushes them out of solid colliders.
+// Stand-in for UnityEngine's Physics2D (no engine here): ray/circle/box casts, layer collision matrix, and Simulate(step) that moves bodies and pushes them out of solid colliders.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -71,23 +71,16 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-		{
-			return (s_layerCollisions[layer1] & (1 << layer2)) == 0;
-		}
-
 		// ---- queries ----
 
-		// Live colliders passing the layer mask and trigger rule, except 'self' and colliders of 'selfBody'.
-		static IEnumerable<Collider2D> Candidates(int mask, bool triggers, Collider2D self, Rigidbody2D selfBody)
+		// Live colliders passing the layer mask and trigger rule.
+		static IEnumerable<Collider2D> Candidates(int mask, bool triggers)
 		{
 			foreach (var c in s_colliders.ToArray())
 			{
-				if ((object)c == self || c == null || (c.isTrigger && !triggers) || !c.enabled)
+				if (c == null || (c.isTrigger && !triggers) || !c.enabled)
 					continue;
 				if ((mask & (1 << c.gameObject.layer)) == 0 || !c.IsLive)
-					continue;
-				if ((object)selfBody != null && (object)FindBody(c.transform) == selfBody)
 					continue;
 				yield return c;
 			}
@@ -95,7 +88,7 @@ namespace UnityEngine
 
 		// Sweeps 'cast' (a world shape whose reference point is 'origin'; null for a ray) along the
 		// direction. The hits, sorted by distance, are copied into 'results' (or kept in s_hits if null).
-		internal static int Cast(Shape2D cast, Vector2 origin, Vector2 direction, float distance, int mask, bool triggers, Collider2D self, Rigidbody2D selfBody, RaycastHit2D[] results)
+		static int Cast(Shape2D cast, Vector2 origin, Vector2 direction, float distance, int mask, bool triggers, RaycastHit2D[] results)
 		{
 			s_hits.Clear();
 			float len = Geometry2D.Length(direction);
@@ -115,7 +108,7 @@ namespace UnityEngine
 			Vector2 end = d * far;
 			Vector2 min = new Vector2(cast.Min.x + System.MathF.Min(0, end.x), cast.Min.y + System.MathF.Min(0, end.y));
 			Vector2 max = new Vector2(cast.Max.x + System.MathF.Max(0, end.x), cast.Max.y + System.MathF.Max(0, end.y));
-			foreach (var c in Candidates(mask, triggers, self, selfBody))
+			foreach (var c in Candidates(mask, triggers))
 			{
 				var shape = c.WorldShape();
 				if (!shape.BoxOverlaps(min, max, 0))
@@ -148,11 +141,6 @@ namespace UnityEngine
 			return count > 0 ? s_hits[0] : default(RaycastHit2D);
 		}
 
-		static RaycastHit2D[] All(int count)
-		{
-			return s_hits.GetRange(0, count).ToArray();
-		}
-
 		static Shape2D Circle(Vector2 center, float radius)
 		{
 			s_query.Clear();
@@ -176,120 +164,27 @@ namespace UnityEngine
 
 		public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			return First(Cast(null, origin, direction, distance, layerMask, queriesHitTriggers, null, null, null));
+			return First(Cast(null, origin, direction, distance, layerMask, queriesHitTriggers, null));
 		}
 
 		public static int Raycast(Vector2 origin, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity)
 		{
-			return Cast(null, origin, direction, distance, contactFilter.Mask, contactFilter.useTriggers, null, null, results);
+			return Cast(null, origin, direction, distance, contactFilter.Mask, contactFilter.useTriggers, results);
 		}
 
-		public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results)
 		{
-			return Cast(null, origin, direction, distance, layerMask, queriesHitTriggers, null, null, results);
-		}
-
-		public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return All(Cast(null, origin, direction, distance, layerMask, queriesHitTriggers, null, null, null));
-		}
-
-		public static RaycastHit2D CircleCast(Vector2 origin, float radius, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return First(Cast(Circle(origin, radius), origin, direction, distance, layerMask, queriesHitTriggers, null, null, null));
+			return Cast(null, origin, direction, float.PositiveInfinity, DefaultRaycastLayers, queriesHitTriggers, results);
 		}
 
 		public static int CircleCast(Vector2 origin, float radius, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity)
 		{
-			return Cast(Circle(origin, radius), origin, direction, distance, contactFilter.Mask, contactFilter.useTriggers, null, null, results);
-		}
-
-		public static int CircleCastNonAlloc(Vector2 origin, float radius, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(Circle(origin, radius), origin, direction, distance, layerMask, queriesHitTriggers, null, null, results);
+			return Cast(Circle(origin, radius), origin, direction, distance, contactFilter.Mask, contactFilter.useTriggers, results);
 		}
 
 		public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			return First(Cast(Box(origin, size, angle), origin, direction, distance, layerMask, queriesHitTriggers, null, null, null));
-		}
-
-		public static int BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity)
-		{
-			return Cast(Box(origin, size, angle), origin, direction, distance, contactFilter.Mask, contactFilter.useTriggers, null, null, results);
-		}
-
-		public static int BoxCastNonAlloc(Vector2 origin, Vector2 size, float angle, Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Cast(Box(origin, size, angle), origin, direction, distance, layerMask, queriesHitTriggers, null, null, results);
-		}
-
-		// Colliders overlapping the shape, in registration order.
-		internal static int Overlap(Shape2D shape, int mask, bool triggers, Collider2D self, Collider2D[] results)
-		{
-			int n = 0;
-			foreach (var c in Candidates(mask, triggers, self, null))
-			{
-				if (n >= results.Length)
-					break;
-				var s = c.WorldShape();
-				if (!s.BoxOverlaps(shape.Min, shape.Max, 0))
-					continue;
-				bool hit = shape.Count == 1 && shape.R == 0
-					? Geometry2D.Contains(s, shape.V[0])
-					: Geometry2D.Separation(shape, s, out _, out _) <= 0;
-				if (!hit)
-					continue;
-				results[n++] = c;
-			}
-			return n;
-		}
-
-		static readonly Collider2D[] s_one = new Collider2D[1];
-
-		static Collider2D OverlapFirst(Shape2D shape, int mask)
-		{
-			s_one[0] = null;
-			Overlap(shape, mask, queriesHitTriggers, null, s_one);
-			return s_one[0];
-		}
-
-		static Collider2D[] OverlapAll(Shape2D shape, int mask)
-		{
-			var all = new Collider2D[s_colliders.Count];
-			int n = Overlap(shape, mask, queriesHitTriggers, null, all);
-			System.Array.Resize(ref all, n);
-			return all;
-		}
-
-		public static Collider2D OverlapPoint(Vector2 point, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapFirst(Circle(point, 0), layerMask);
-		}
-
-		public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapFirst(Circle(point, radius), layerMask);
-		}
-
-		public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers)
-		{
-			return Overlap(Circle(point, radius), layerMask, queriesHitTriggers, null, results);
-		}
-
-		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapAll(Circle(point, radius), layerMask);
-		}
-
-		public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers)
-		{
-			return OverlapFirst(Box(point, size, angle), layerMask);
-		}
-
-		public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask = DefaultRaycastLayers)
-		{
-			return Overlap(Box(point, size, angle), layerMask, queriesHitTriggers, null, results);
+			return First(Cast(Box(origin, size, angle), origin, direction, distance, layerMask, queriesHitTriggers, null));
 		}
 
 		// ---- simulation ----
@@ -381,15 +276,13 @@ namespace UnityEngine
 							if (ib > 0)
 								o.Translate(n * (sep * ib / sum));
 
-							// Remove the velocity into the surface (bounce above 1 unit/s), with friction.
+							// Remove the velocity into the surface, with Unity's default friction (no material, no bounce).
 							Vector2 rel = b.velocity - (oMoves ? o.velocity : Vector2.zero);
 							float vn = Geometry2D.Dot(rel, n);
 							if (vn >= 0)
 								continue;
-							PhysicsMaterial2D ma = ca.Material(b), mb = cb.Material(o);
-							float e = -vn > 1f ? System.MathF.Max(ma != null ? ma.bounciness : 0, mb != null ? mb.bounciness : 0) : 0;
-							float f = System.MathF.Sqrt((ma != null ? ma.friction : 0.4f) * (mb != null ? mb.friction : 0.4f));
-							Vector2 impulse = n * (-(1 + e) * vn / sum);
+							const float f = 0.4f;
+							Vector2 impulse = n * (-vn / sum);
 							Vector2 tangent = rel - n * vn;
 							float vt = Geometry2D.Length(tangent);
 							if (vt > 1e-6f)
@@ -424,11 +317,10 @@ namespace UnityEngine
 					float reach = solid ? ContactReach : 0;
 					if (!a._shape.BoxOverlaps(b._shape.Min, b._shape.Max, reach))
 						continue;
-					float sep = Geometry2D.Separation(a._shape, b._shape, out Vector2 n, out Vector2 p);
-					if (sep > reach)
+					if (Geometry2D.Separation(a._shape, b._shape, out _, out _) > reach)
 						continue;
-					a._contacts.Add(new ContactPoint2D { point = p, normal = n, separation = sep, collider = b, otherCollider = a });
-					b._contacts.Add(new ContactPoint2D { point = p, normal = -n, separation = sep, collider = a, otherCollider = b });
+					a._contacts.Add(b);
+					b._contacts.Add(a);
 				}
 			}
 		}

@@ -18,29 +18,12 @@ namespace UnityEngine
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : "";
-		}
-
 		public static int NameToLayer(string layerName)
 		{
 			for (int i = 0; i < 32; i++)
 				if (s_Names[i] != null && s_Names[i] == layerName)
 					return i;
 			return -1;
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (var name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer >= 0)
-					mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 
@@ -52,23 +35,13 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public float fraction { get; set; }
 		public Collider2D collider { get; internal set; }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 
 		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
-	// Contacts read from a collider or body: collider is the other collider, otherCollider this one,
-	// normal points from the other collider towards this one.
+	// Only the type: the game allocates an array of them that nothing fills.
 	public struct ContactPoint2D
 	{
-		public Vector2 point { get; internal set; }
-		public Vector2 normal { get; internal set; }
-		public float separation { get; internal set; }
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public Rigidbody2D otherRigidbody { get { return otherCollider != null ? otherCollider.attachedRigidbody : null; } }
 	}
 
 	public struct ContactFilter2D
@@ -77,25 +50,10 @@ namespace UnityEngine
 		public bool useLayerMask;
 		public LayerMask layerMask;
 
-		public bool isFiltering { get { return !useTriggers || useLayerMask; } }
-
-		public ContactFilter2D NoFilter()
-		{
-			useTriggers = true;
-			useLayerMask = false;
-			layerMask = Physics2D.AllLayers;
-			return this;
-		}
-
 		public void SetLayerMask(LayerMask layerMask)
 		{
 			this.layerMask = layerMask;
 			useLayerMask = true;
-		}
-
-		public void ClearLayerMask()
-		{
-			useLayerMask = false;
 		}
 
 		internal int Mask { get { return useLayerMask ? layerMask.value : Physics2D.AllLayers; } }
@@ -104,7 +62,6 @@ namespace UnityEngine
 	public enum RigidbodyType2D
 	{
 		Dynamic = 0,
-		Kinematic = 1,
 		Static = 2,
 	}
 
@@ -117,21 +74,8 @@ namespace UnityEngine
 	[System.Flags]
 	public enum RigidbodyConstraints2D
 	{
-		None = 0,
 		FreezePositionX = 1,
 		FreezePositionY = 2,
-		FreezePosition = 3,
 		FreezeRotation = 4,
-		FreezeAll = 7,
-	}
-
-	// Default (no material): friction 0.4, bounciness 0, as in Unity.
-	public class PhysicsMaterial2D : Object
-	{
-		public float friction = 0.4f;
-		public float bounciness;
-
-		public PhysicsMaterial2D() { }
-		public PhysicsMaterial2D(string name) { this.name = name; }
 	}
 }

@@ -11,17 +11,13 @@ namespace UnityEngine
 		public float angularVelocity;   // degrees per second
 		public float gravityScale = 1f;
 		public float mass = 1f;
-		public float drag;
 		public float angularDrag = 0.05f;
 		public RigidbodyConstraints2D constraints;
-		public PhysicsMaterial2D sharedMaterial;
 
 		const float Rad2Deg = 180f / System.MathF.PI;
 
 		Vector2 _force;
 		float _torque;
-		bool _hasMove;
-		Vector2 _moveTarget;
 		internal List<Collider2D> _colliders = new List<Collider2D>();   // live colliders of this step
 
 		internal override void OnAttached()
@@ -31,7 +27,6 @@ namespace UnityEngine
 			angularVelocity = 0;
 			_force = Vector2.zero;
 			_torque = 0;
-			_hasMove = false;
 			_colliders = new List<Collider2D>();
 			Physics2D.Register(this);
 		}
@@ -40,12 +35,6 @@ namespace UnityEngine
 		{
 			base.OnDetached();
 			Physics2D.Unregister(this);
-		}
-
-		public bool isKinematic
-		{
-			get { return bodyType == RigidbodyType2D.Kinematic; }
-			set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
 		}
 
 		public bool freezeRotation
@@ -98,17 +87,6 @@ namespace UnityEngine
 			return System.MathF.Max(1e-4f, mass * (size.x * size.x + size.y * size.y) / 12f);
 		}
 
-		public void MovePosition(Vector2 position)
-		{
-			_hasMove = true;
-			_moveTarget = position;
-		}
-
-		public void MoveRotation(float angle)
-		{
-			rotation = angle;
-		}
-
 		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
 		{
 			if (bodyType != RigidbodyType2D.Dynamic)
@@ -137,35 +115,6 @@ namespace UnityEngine
 				_torque += torque;
 		}
 
-		public bool IsTouching(Collider2D collider)
-		{
-			foreach (var c in Physics2D.CollidersOf(this))
-				if (c.IsTouching(collider))
-					return true;
-			return false;
-		}
-
-		public bool IsTouchingLayers(int layerMask = Physics2D.AllLayers)
-		{
-			foreach (var c in Physics2D.CollidersOf(this))
-				if (c.IsTouchingLayers(layerMask))
-					return true;
-			return false;
-		}
-
-		public int GetContacts(ContactPoint2D[] contacts)
-		{
-			int n = 0;
-			foreach (var c in Physics2D.CollidersOf(this))
-			{
-				var buffer = new ContactPoint2D[contacts.Length - n];
-				int k = c.GetContacts(buffer);
-				System.Array.Copy(buffer, 0, contacts, n, k);
-				n += k;
-			}
-			return n;
-		}
-
 		// ---- stepping, called by Physics2D.Simulate ----
 
 		internal bool IsMoving
@@ -177,13 +126,12 @@ namespace UnityEngine
 
 		internal float InverseMass { get { return IsDynamic && mass > 0 ? 1f / mass : 0f; } }
 
-		// Gravity, forces and drag for the whole step.
+		// Gravity, forces and angular drag for the whole step.
 		internal void BeginStep(float step)
 		{
 			if (IsDynamic)
 			{
 				velocity += (Physics2D.gravity * gravityScale + _force / mass) * step;
-				velocity *= 1f / (1f + step * drag);
 				if (_torque != 0)
 					angularVelocity += _torque / Inertia() * Rad2Deg * step;
 				angularVelocity *= 1f / (1f + step * angularDrag);
@@ -200,11 +148,6 @@ namespace UnityEngine
 
 		internal void Integrate(float h)
 		{
-			if (_hasMove)
-			{
-				_hasMove = false;
-				Translate(_moveTarget - position);
-			}
 			if (velocity.x != 0 || velocity.y != 0)
 				Translate(velocity * h);
 			if (angularVelocity != 0)
