@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -59,8 +58,6 @@ public class Host
 		host.Frames(2);
 		return host;
 	}
-
-
 
 	public void Frames(int count)
 	{
