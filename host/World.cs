@@ -14,7 +14,7 @@ using UnityEngine.UI;
 public static class World
 {
 	public const string MainScene = "Main";
-	public const int LevelLayer = 8, PlayerLayer = 10, BulletLayer = 11, BallLayer = 12;
+	public const int LevelLayer = 8, DeadPartsLayer = 9, PlayerLayer = 10, BulletLayer = 11, BallLayer = 12;
 
 	/// <summary>The level scenes: name, build index, and whether it is the handball level.</summary>
 	public static readonly (string Name, int Index, bool Ball)[] Levels = { ("Arena", 1, false), ("Canyon", 2, false), ("Ballpark", 3, true) };
@@ -28,8 +28,11 @@ public static class World
 	{
 		assets = null;
 		Rounds.Clear();
-		// Players pass through each other.
+		// Players pass through each other; dead body parts only land on Default and Level colliders.
 		Physics2D.IgnoreLayerCollision(PlayerLayer, PlayerLayer);
+		for (int layer = 1; layer < 32; layer++)
+			if (layer != LevelLayer)
+				Physics2D.IgnoreLayerCollision(DeadPartsLayer, layer);
 		SceneManager.RegisterScene(MainScene, 0, s => BuildMain());
 		foreach (var level in Levels)
 		{
@@ -178,7 +181,7 @@ public static class World
 			DisplayName = name,
 			Description = description,
 		};
-		selection.Levels = new[] { Info("Arena", "Walls that bounce, a turret and a teleporter."), Info("Canyon", "A narrow pit.") };
+		selection.Levels = new[] { Info("Arena", "Walls that bounce, a turret and a teleporter."), Info("Canyon", "A plain room with an ammunition pack.") };
 		selection.BallLevels = new[] { Info("Ballpark", "Throw the ball into the other team's goal.") };
 		selection.PreviewRoot = Ui("Preview Root", root.transform, Vector2.zero, new Vector2(16, 9)).GetComponent<RectTransform>();
 		selection.PreviewImage1 = Add<Image>(Ui("Preview 1", selection.PreviewRoot, Vector2.zero, new Vector2(16, 9)));
@@ -199,7 +202,7 @@ public static class World
 	static void BuildLevel(string name, bool ball, RoundSettings round)
 	{
 		var root = Go(name);
-		var references = Room(root, true, ball, name != Levels[0].Name);
+		var references = Room(root, true, ball, ball);
 		references.RoundSettings = round;
 	}
 
@@ -221,7 +224,7 @@ public static class World
 			Wall(root, "Left Wall", new Vector2(-19, 1), new Vector2(2, 22), WallType.Undefined),
 			Wall(root, "Right Wall", new Vector2(19, 1), new Vector2(2, 22), WallType.Undefined),
 		};
-		bool first = level && !zones;
+		bool first = root.name == Levels[0].Name;
 		if (first)
 		{
 			walls.Add(Wall(root, "Bounce Wall", new Vector2(0, -2), new Vector2(2, 8), WallType.Bounce));
@@ -243,7 +246,7 @@ public static class World
 		pack.RespawnCountDown = Add<Image>(Go("Ammunition Countdown", ammunition.transform));
 		references.AmunitionReferences = new[] { pack };
 
-		// Team zones stand in the selection room and in the levels of team rounds.
+		// Team zones stand in the selection room and in the ball level, which only team rounds play.
 		references.TeamAssignments = !zones ? new TeamAssignment[0] : new[] { Zone(root, "Red Zone", new Vector2(-12, -7), 0), Zone(root, "Blue Zone", new Vector2(12, -7), 1) };
 
 		references.TuretReferences = new TuretReference[0];
@@ -358,8 +361,6 @@ public static class World
 			character.MaxNumberOfAirJumps = 1;
 			character.jumpReleaseVelocityPercent = 0.5f;
 			character.MaxAmunition = 5;
-			character.MaxRobAmount = 2;
-			character.MaxRobDistance = 3;
 			character.StartAmunition = 3;
 			character.shotsPerSecond = 4;
 			character.shootStartDistance = 1;

@@ -31,10 +31,10 @@ public static class AmunitionSystem
 						pickupEvent.AmunitionID = amunitions.IDs[i];
 						pickupEvent.PlayerID = players.IDs[j];
 						events.Add(pickupEvent);
-						// The first player touching who is not full takes the pack; a full one
-						// leaves it to the next.
-						break;
 					}
+					// At most one player, the first one touching, is considered per pickup per
+					// frame, even when that player is full.
+					break;
 				}
 			}
 		}

@@ -2,7 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Spawns a bullet for a player and takes one shot from that player's ammunition.
+/// Spawns a bullet for a player and takes one shot from that player's ammunition, or a turret's
+/// bullet when there is no shooter.
 /// </summary>
 public class BulletShootEvent : IGameEvent
 {

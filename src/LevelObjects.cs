@@ -211,9 +211,6 @@ public class LevelObjects
 			float minDist = float.MaxValue;
 			for (int j = 0; j < playerInstances.Count; j++)
 			{
-				// Dead players, the one respawning among them, lie hidden and count for nothing.
-				if (!playerInstances.PlayerInstances[j].Player.Root.gameObject.activeSelf)
-					continue;
 				float dist = (spawnPosition - playerInstances.PlayerInstances[j].Player.Root.position).sqrMagnitude;
 				if (dist < minDist)
 				{

@@ -39,7 +39,7 @@ public struct Tween
     /// <summary>
     /// Starts running from startValue to endValue at time. If the tween is still running, the
     /// value does not jump: the difference to where it was fades out at blendSpeed per second
-    /// (e.g. 5 leaves about a third after 0.2 s) and is gone when the new tween ends.
+    /// and is gone when the new tween ends.
     /// </summary>
     public void ChangeTween(float time, DurationCurve curve, float startValue, float endValue, float blendSpeed)
     {

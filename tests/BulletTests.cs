@@ -81,7 +81,7 @@ public class BulletTests : HostTest
 	[Fact]
 	public void ABulletInsideAnotherTeamsZoneIsDestroyed()
 	{
-		PlayRound(EGameMode.TeamDeathmatch, "Canyon", 0, 1);
+		PlayRound(EGameMode.TeamDeathmatch, "Ballpark", 0, 1);
 		// The red zone belongs to team 0.
 		var blue = Shoot(new Vector2(-10, -5), Vector2.up, 1);
 		var red = Shoot(new Vector2(-10, -6), Vector2.up, 0);

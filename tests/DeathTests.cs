@@ -58,6 +58,7 @@ public class DeathTests : HostTest
 	public void AKilledPlayerRespawnsFarthestFromTheOthersAndLivesAgain()
 	{
 		Kill(-1, -1);
+		var corpse = body.Player.Root.position;
 		var settings = Game.Assets.CharacterSettings;
 		var death = victim.GetComponent<PlayerDeath>();
 		var time = victim.GetComponent<LocalTimeScale>();
@@ -68,9 +69,9 @@ public class DeathTests : HostTest
 
 		Wait(settings.DeathRespawnDuration);
 		Assert.Equal(DeathState.Reasembly, death.State);
-		// The dead player's own body does not count: it comes back at the point farthest from its killer.
+		// It comes back at the point farthest from the players, its killer and where it died.
 		var killer = shooter.GetComponent<PlayerInstance>().Player.Root.position;
-		var farthest = Level.Objects.Spawnpoints.Select(s => s.Transform.position).OrderBy(p => (p - killer).sqrMagnitude).Last();
+		var farthest = Level.Objects.Spawnpoints.Select(s => s.Transform.position).OrderBy(p => Mathf.Min((p - killer).sqrMagnitude, (p - corpse).sqrMagnitude)).Last();
 		Assert.Equal(farthest.x, body.Player.Root.position.x);
 		float Apart() => death.DeadParts.Select((p, i) => (p.transform.position - body.Character.Parts[i].transform.position).magnitude).Max();
 		float apart = Apart();

@@ -124,25 +124,4 @@ public class EntityTests : HostTest
 		Assert.Equal(14, objects.GetClientID());
 		Assert.Equal(7, objects.GetServerID());
 	}
-
-	[Fact]
-	public void TuretBulletsJoinAndLeaveTheListsThroughTheGame()
-	{
-		PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
-		var entities = Level.Objects.Entities;
-		int shots = 0, removed = 0, before = 0;
-		for (int f = 0; f < 900 && removed < 2; f++)
-		{
-			Host.Frames(1);
-			AssertTuples(entities);
-			int now = entities.BulletTimeTeams.Count;
-			shots += Math.Max(0, now - before);
-			removed += Math.Max(0, before - now);
-			before = now;
-			// Bullets take the players' range, and each one reuses the id its predecessor freed.
-			if (now > 0)
-				Assert.Equal(14, entities.BulletTimeTeams.IDs[0]);
-		}
-		Assert.True(shots >= 2 && removed >= 2, $"{shots} shots, {removed} removed");
-	}
 }

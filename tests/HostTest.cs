@@ -51,5 +51,9 @@ public abstract class HostTest : IDisposable
 	{
 		Host?.Quit();
 		Console.SetOut(console);
+		// What the game saved beside its data folder (heatmaps, logs) goes with the test.
+		var run = Directory.GetParent(UnityEngine.Application.dataPath);
+		if (run.Exists)
+			run.Delete(true);
 	}
 }

@@ -72,9 +72,8 @@ public class JoinTests : HostTest
 		Host.Frames(62);
 		heatmap.gameObject.SetActive(false);
 		var files = Directory.GetFiles(folder, "*.hmp");
-		var lines = File.ReadAllLines(files[0]);
-		Directory.Delete(folder, true);
 		Assert.Single(files);
+		var lines = File.ReadAllLines(files[0]);
 		// Two samples (at 0.5 s and 1 s) of each of the two players.
 		Assert.Equal(4, lines.Length);
 	}

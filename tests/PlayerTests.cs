@@ -153,7 +153,7 @@ public class PlayerTests : HostTest
 	[Fact]
 	public void WalkingIntoAnotherTeamZoneRecoloursThePlayer()
 	{
-		Play(EGameMode.TeamDeathmatch, "Canyon", 0, 12, -9);
+		Play(EGameMode.TeamDeathmatch, "Ballpark", 0, 12, -9);
 		Host.Frames(2);
 		var arrow = player.GetComponent<PlayerInstance>().Character.Arrow;
 		Assert.Equal(Game.Assets.TeamSkins[1].Color, arrow.color);

@@ -33,16 +33,15 @@ public class RoundTests : HostTest
 	}
 
 	[Fact]
-	public void AFullPlayerOnThePackLeavesItToTheNextPlayerOnIt()
+	public void AFullPlayerOnThePackLeavesItWhereItIs()
 	{
 		var level = PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
 		int max = Game.Assets.CharacterSettings.MaxAmunition;
 		Shots(level, 0).ShotsLeft = max;
-		Shots(level, 1).ShotsLeft = 0;
-		Body(level, 0).position = Body(level, 1).position = new Vector2(-5, -9);
-		Host.Frames(1);
+		Body(level, 0).position = new Vector2(-5, -9);
+		Host.Frames(2);
 		Assert.Equal(max, Shots(level, 0).ShotsLeft);
-		Assert.Equal(3, Shots(level, 1).ShotsLeft);
+		Assert.True(level.LevelReferences.AmunitionReferences[0].myCollider.enabled);
 	}
 
 	[Fact]
@@ -70,7 +69,7 @@ public class RoundTests : HostTest
 		Assert.Equal("Blue", players.PlayerSkins[0].Team.Name);
 		Assert.Equal(Color.blue, room.Entities.PlayerInstances.PlayerInstances[0].Character.Arrow.color);
 
-		// Into the round on Canyon, whose zones also stand at its sides.
+		// Into the round on Canyon.
 		Host.Tap(0, (int)EInputAction.Start);
 		Host.Tap(0, (int)EInputAction.UIHorizontal);
 		Host.Frames(30);

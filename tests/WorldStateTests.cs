@@ -53,34 +53,24 @@ public class WorldStateTests : HostTest
 		Assert.Equal(new[] { -1, -1, 2 }, new[] { first.previouseEvent, shot.previouseEvent, last.previouseEvent });
 
 		// Logs go beside the data folder, which is in the temp folder here.
-		string run = Directory.GetParent(Application.dataPath).ToString(), logs = Path.Combine(run, "Logs");
-		try
-		{
-			frames.SaveToDisk("ecstests");
-			frames.SaveToDisk("ecstests");
-			var files = Directory.GetFiles(logs, "ecstests *.log");
-			Assert.Equal(2, files.Length);
-			var read = Debug_WorldStates.ReadFromDisk(files[0]);
-			Assert.Equal(3, read.Frames.Length);
-			Assert.Equal(3, read.LatestFrameIndex());
-			var back = read.Frames[2];
-			Assert.Equal(last.Entities.Keys, back.Entities.Keys);
-			Assert.Equal(last.EntityCounts, back.EntityCounts);
-			Assert.Equal(last.FrameTime, back.FrameTime);
-			Assert.Equal(player[shots].Values.Select(v => v == null ? "null" : v.ToString()), back.Entities[2].Components[shots].Values);
-			Assert.False(back.Entities[2].Components[death].Active);
-			Assert.Equal(e.Values, read.Frames[1].GameEvents[0].Values);
-			Assert.Equal("refused", read.Frames[1].GameEvents[0].ErrorMessage);
-			Assert.Equal(2, read.Frames[0].nextEvent);
-			Assert.Equal(2, back.previouseEvent);
-		}
-		finally
-		{
-			if (Directory.Exists(logs))
-				Directory.Delete(logs, true);
-			if (Directory.Exists(run) && !Directory.EnumerateFileSystemEntries(run).Any())
-				Directory.Delete(run);
-		}
+		string logs = Path.Combine(Directory.GetParent(Application.dataPath).ToString(), "Logs");
+		frames.SaveToDisk("ecstests");
+		frames.SaveToDisk("ecstests");
+		var files = Directory.GetFiles(logs, "ecstests *.log");
+		Assert.Equal(2, files.Length);
+		var read = Debug_WorldStates.ReadFromDisk(files[0]);
+		Assert.Equal(3, read.Frames.Length);
+		Assert.Equal(3, read.LatestFrameIndex());
+		var back = read.Frames[2];
+		Assert.Equal(last.Entities.Keys, back.Entities.Keys);
+		Assert.Equal(last.EntityCounts, back.EntityCounts);
+		Assert.Equal(last.FrameTime, back.FrameTime);
+		Assert.Equal(player[shots].Values.Select(v => v == null ? "null" : v.ToString()), back.Entities[2].Components[shots].Values);
+		Assert.False(back.Entities[2].Components[death].Active);
+		Assert.Equal(e.Values, read.Frames[1].GameEvents[0].Values);
+		Assert.Equal("refused", read.Frames[1].GameEvents[0].ErrorMessage);
+		Assert.Equal(2, read.Frames[0].nextEvent);
+		Assert.Equal(2, back.previouseEvent);
 	}
 
 	[Fact]

@@ -26,11 +26,6 @@ namespace UnityEngine
         {
             for (int i = 0; i < 32; i++)
                 s_layerCollisions[i] = -1;
-            // Dead body parts only land on Default and Level colliders.
-            int dead = LayerMask.NameToLayer("DeadParts");
-            for (int l = 0; l < 32; l++)
-                if (l != 0 && l != LayerMask.NameToLayer("Level"))
-                    IgnoreLayerCollision(dead, l, true);
         }
 
         // ---- registry (Collider2D / Rigidbody2D OnAttached / OnDetached) ----
