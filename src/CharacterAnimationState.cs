@@ -11,6 +11,5 @@ public enum CharacterAnimationState
     AirJump,
     Fall,
     WallSlide,
-    LedgeJump,
-    Dash
+    LedgeJump
 }

@@ -3,7 +3,5 @@
 /// </summary>
 public enum VSMode
 {
-    FreeForAll,
-    TeamDeathmatch,
-    HandBall
+    FreeForAll
 }
