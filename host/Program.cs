@@ -122,6 +122,8 @@ public class Host
 		text.AppendLine("State: " + Game.State);
 		if (Game.State == EGameState.Play && Game.References.PlayState.Level != null)
 			text.AppendLine("Level: " + Game.References.PlayState.Level.State);
+		var camera = Game.References.Camera;
+		text.AppendLine("Camera at " + ((Vector2)camera.transform.position).ToString("F2") + " size " + camera.orthographicSize.ToString("F2", CultureInfo.InvariantCulture));
 		foreach (var label in UnityEngine.Object.FindObjectsOfType<Text>())
 			if (label.isActiveAndEnabled && label.text.Length > 0)
 				text.AppendLine("  " + label.name + ": " + label.text);
