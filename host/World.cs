@@ -28,8 +28,10 @@ public static class World
 	{
 		assets = null;
 		Rounds.Clear();
-		// Players pass through each other; dead body parts only land on Default and Level colliders.
+		// Players pass through each other and the ball (catches go through its trigger, on Default);
+		// dead body parts only land on Default and Level colliders.
 		Physics2D.IgnoreLayerCollision(PlayerLayer, PlayerLayer);
+		Physics2D.IgnoreLayerCollision(BallLayer, PlayerLayer);
 		for (int layer = 1; layer < 32; layer++)
 			if (layer != LevelLayer)
 				Physics2D.IgnoreLayerCollision(DeadPartsLayer, layer);
@@ -275,7 +277,8 @@ public static class World
 			ballTrigger.isTrigger = true;
 			reference.Trigger = ballTrigger;
 			references.BallReferences = new[] { reference };
-			references.Goals = new[] { Goal(root, "Red Goal", new Vector2(-17, 2)), Goal(root, "Blue Goal", new Vector2(17, 2)) };
+			// Goal i counts for team i, so it stands at the end that team attacks.
+			references.Goals = new[] { Goal(root, "Blue Goal", new Vector2(17, 2)), Goal(root, "Red Goal", new Vector2(-17, 2)) };
 			return references;
 		}
 
@@ -445,7 +448,7 @@ public static class World
 			a.PlayerPrefab = PlayerPrefab(character.MaxAmunition);
 			a.Bullet = BulletPrefab();
 			a.Ball = Add<BallReference>(Go("Ball Prefab"));
-			a.IngameUIPrefab = IngameUIPrefab(character.MaxAmunition * 4);
+			a.IngameUIPrefab = IngameUIPrefab(character.MaxAmunition * 4, teams.Count);
 
 			a.MainMenu = new[] { new MusicTrackSetting { Clips = new[] { Clip("Menu Base", 30), Clip("Menu Layer 1", 30), Clip("Menu Layer 2", 30) }, MaxVolume = 1, StartVolume = 1, Loop = true } };
 			a.VictorySound = new MusicTrackSetting { Clips = new[] { Clip("Victory", 2) }, MaxVolume = 1, StartVolume = 1 };
@@ -551,7 +554,7 @@ public static class World
 		return b;
 	}
 
-	static IngameUI IngameUIPrefab(int killedHeads)
+	static IngameUI IngameUIPrefab(int killedHeads, int teams)
 	{
 		var root = Go("Ingame UI");
 		Add<Canvas>(root);
@@ -571,8 +574,9 @@ public static class World
 			ui.ScoreReferences[i].CharacterImage = Add<Image>(go);
 			ui.ScoreReferences[i].ScoreText = Label("Score Text " + i, go.transform, "0");
 		}
-		ui.TeamScoreReferences = new TeamScoreReference[2];
-		for (int i = 0; i < 2; i++)
+		// One team panel per team skin: team ids index these panels.
+		ui.TeamScoreReferences = new TeamScoreReference[teams];
+		for (int i = 0; i < teams; i++)
 		{
 			var go = Go("Team Score " + i, root.transform);
 			ui.TeamScoreReferences[i] = Add<TeamScoreReference>(go);

@@ -136,21 +136,6 @@ public class PlayerTests : HostTest
 	}
 
 	[Fact]
-	public void APlayerCarryingTheBallThrowsItOnShoot()
-	{
-		Play(EGameMode.HandBall, "Ballpark", 0, -3, -9);
-		var ball = Level.LevelReferences.BallReferences[0];
-		root.position = new Vector3(ball.transform.position.x - 0.5f, -9, 0);
-		Host.Frames(2);
-		Assert.True(shots.CarryingBallID >= 0);
-		Host.Tap(0, Fire);
-		Assert.Equal(-1, shots.CarryingBallID);
-		Assert.Equal(0, Level.Objects.Entities.BulletTimeTeams.Count);
-		Host.Frames(3);
-		Assert.True(ball.transform.position.x > root.position.x + 2);
-	}
-
-	[Fact]
 	public void WalkingIntoAnotherTeamZoneRecoloursThePlayer()
 	{
 		Play(EGameMode.TeamDeathmatch, "Ballpark", 0, 12, -9);

@@ -96,18 +96,34 @@ public class RoundTests : HostTest
 		Assert.Equal(hand.position, ball.transform.position);
 		Assert.False(ball.RigidBody.simulated);
 
-		// Thrown up and right from there, it falls into the blue goal.
+		// Thrown up and right from there, it falls into the goal at blue's end: red, the thrower's team, scores.
 		Body(level, 0).position = new Vector2(7.5f, -9);
 		Host.Hold(0, (int)EInputAction.AimHorizontal);
 		Host.Hold(0, (int)EInputAction.AimVertical);
 		Host.Tap(0, Fire);
 		Assert.True(ball.RigidBody.simulated && ball.transform.parent == null);
-		var score = level.UI.TeamScoreReferences[1].ScoreText;
+		var score = level.UI.TeamScoreReferences[0].ScoreText;
 		for (int i = 0; i < 60 && score.text == "0"; i++)
 			Host.Frames(1);
 		Assert.Equal("1", score.text);
-		Assert.Equal("0", level.UI.TeamScoreReferences[0].ScoreText.text);
+		Assert.Equal("0", level.UI.TeamScoreReferences[1].ScoreText.text);
 		Assert.True(ball.RigidBody.position.magnitude < 0.01f);
+	}
+
+	[Fact]
+	public void ABallThrownToTheLeftLeavesTheThrowerAtFullSpeed()
+	{
+		var level = PlayRound(EGameMode.HandBall, "Ballpark", 0, 1);
+		var ball = level.LevelReferences.BallReferences[0];
+		Host.Frames(60);
+		Body(level, 0).position = new Vector2(ball.transform.position.x + 0.5f, -9);
+		Host.Frames(1);
+		var at = Body(level, 0).position;
+		Host.Hold(0, (int)EInputAction.AimHorizontal, true);
+		Host.Tap(0, Fire);
+		Host.Frames(3);
+		Assert.True(ball.RigidBody.velocity.x < -39);
+		Assert.True((Body(level, 0).position - at).magnitude < 0.01f);
 	}
 
 	[Fact]
@@ -167,6 +183,21 @@ public class RoundTests : HostTest
 		Assert.Contains("Team Score Text 0: 0", Host.Show());
 		Assert.Contains("Team Score Text 1: 2", Host.Show());
 		Assert.DoesNotContain("  Score Text", Host.Show());
+	}
+
+	[Fact]
+	public void AThirdTeamPlaysTheRoundAndItsKillsCountForIt()
+	{
+		// Fox, Bear and Owl in their own teams: red, blue and green.
+		var level = PlayRound(EGameMode.TeamDeathmatch, "Arena", -1, -1, -1);
+		Assert.DoesNotContain("Exception", Output.ToString());
+		Assert.Equal("START", level.UI.StartCountdown.CountdownText.text);
+		var objects = level.Objects;
+		var players = objects.Entities.PlayerInstances;
+		int green = players.IDs[2];
+		CreateEntity.Bullet(objects, objects.GetClientID(), (Vector2)players.PlayerInstances[1].Player.Root.position + new Vector2(-1.5f, 1), Vector2.right, green, 3, null, Color.white);
+		Host.Frames(30);
+		Assert.Contains("Team Score Text 3: 1", Host.Show());
 	}
 
 	[Fact]
