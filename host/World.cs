@@ -16,18 +16,14 @@ public static class World
 	public const string MainScene = "Main";
 	public const int LevelLayer = 8, DeadPartsLayer = 9, PlayerLayer = 10, BulletLayer = 11, BallLayer = 12;
 
-	/// <summary>The level scenes: name, build index, and whether it is the handball level.</summary>
-	public static readonly (string Name, int Index, bool Ball)[] Levels = { ("Arena", 1, false), ("Canyon", 2, false), ("Ballpark", 3, true) };
-
-	/// <summary>Round settings of every level scene, so that a test can change the rules.</summary>
-	public static readonly Dictionary<string, RoundSettings> Rounds = new Dictionary<string, RoundSettings>();
+	/// <summary>The level scenes: name, build index, whether it is the handball level and whether a kill restarts it.</summary>
+	public static readonly (string Name, int Index, bool Ball, bool RestartOnKill)[] Levels = { ("Arena", 1, false, false), ("Canyon", 2, false, false), ("Ballpark", 3, true, false), ("Duel", 4, false, true) };
 
 	static AssetsReferences assets;
 
 	public static void Register()
 	{
 		assets = null;
-		Rounds.Clear();
 		// Players pass through each other and the ball (catches go through its trigger, on Default);
 		// dead body parts only land on Default and Level colliders.
 		Physics2D.IgnoreLayerCollision(PlayerLayer, PlayerLayer);
@@ -42,7 +38,7 @@ public static class World
 			round.AutoCam = true;
 			round.PlayerKillCap = 3;
 			round.TeamKillCap = 3;
-			Rounds[level.Name] = round;
+			round.RestartOnKill = level.RestartOnKill;
 			SceneManager.RegisterScene(level.Name, level.Index, s => BuildLevel(level.Name, level.Ball, round));
 		}
 	}
@@ -88,6 +84,11 @@ public static class World
 
 		BuildCharacterSelection();
 		BuildLevelSelection();
+
+		// Samples the players of each round; the file is written when the run ends.
+		var heatmap = Add<Heatmap>(Go("Heatmap"));
+		heatmap.sampleInterval = 0.5f;
+		heatmap.minSaveTime = 5;
 
 		// Game comes last, as its Awake looks for every state of the scene.
 		SetPrivate(Add<Game>(game), "_assetsInspector", assets);
@@ -183,7 +184,7 @@ public static class World
 			DisplayName = name,
 			Description = description,
 		};
-		selection.Levels = new[] { Info("Arena", "Walls that bounce, a turret and a teleporter."), Info("Canyon", "A plain room with an ammunition pack.") };
+		selection.Levels = new[] { Info("Arena", "Walls that bounce, a turret and a teleporter."), Info("Canyon", "A plain room with an ammunition pack."), Info("Duel", "A plain room where every kill restarts the round.") };
 		selection.BallLevels = new[] { Info("Ballpark", "Throw the ball into the other team's goal.") };
 		selection.PreviewRoot = Ui("Preview Root", root.transform, Vector2.zero, new Vector2(16, 9)).GetComponent<RectTransform>();
 		selection.PreviewImage1 = Add<Image>(Ui("Preview 1", selection.PreviewRoot, Vector2.zero, new Vector2(16, 9)));

@@ -124,6 +124,7 @@ public static class CreateEntity
         // Each player starts with the character settings' ammunition, and BulletShootEvent takes
         // one from it per shot.
         shots.ShotsLeft = charSettings.StartAmunition;
+        PlayerSystem.ShowShots(shots);
 
         PlayerDeath death = Game.Pool.GetComponent<PlayerDeath>();
 

@@ -54,6 +54,7 @@ public class LevelObjects
 			LocalTimeScale timeScale	= Game.Pool.GetComponent<LocalTimeScale>();
 			Turet turet					= Game.Pool.GetComponent<Turet>();
 			turet.Reference				= references.TuretReferences[i];
+			timeScale.Transform			= turet.Reference.transform;
 			turet.NextShot				= turet.Reference.StartDelay;
 			Entities.AddEntity(id, turet, timeScale);
 		}

@@ -268,10 +268,7 @@ public static class PlayerSystem
 			Shots shots = players.Shotses[i];
 			LocalTimeScale time = players.LocalTimeScales[i];
 
-			for (int j = 0; j < shots.Bullets.Length; j++)
-			{
-				shots.Bullets[j].enabled = j < shots.ShotsLeft;
-			}
+			ShowShots(shots);
 
 			if (!input.ShootPressed || time.Time < shots.NextShotTime)
 			{
@@ -376,6 +373,17 @@ public static class PlayerSystem
 	{
 		character.SkeletonAnimation.skeleton.ScaleX = 1;
 		Play(character, skin.AnimationSettings, CharacterAnimationState.Idle);
+	}
+
+	/// <summary>
+	/// The ammunition icons show the shots the player holds.
+	/// </summary>
+	public static void ShowShots(Shots shots)
+	{
+		for (int j = 0; j < shots.Bullets.Length; j++)
+		{
+			shots.Bullets[j].enabled = j < shots.ShotsLeft;
+		}
 	}
 
 	/// <summary>

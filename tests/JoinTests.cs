@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -50,6 +51,24 @@ public class JoinTests : HostTest
 	}
 
 	[Fact]
+	public void TheTurretSlowsOnlyInASphereOpenAroundIt()
+	{
+		var level = PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
+		var turret = level.Objects.Entities.TuretTimes.LocalTimeScales[0];
+		var player = level.Objects.Entities.PlayerInstances.PlayerInstances[0].Player.RigidBody;
+		// On top of the bounce wall, near the level's origin and far from the turret.
+		foreach (var at in new[] { new Vector2(0, 2), new Vector2(-14, 6) })
+		{
+			player.position = at;
+			BulletAt(level, at + new Vector2(1.5f, 1), Vector2.up);
+			Host.Frames(4);
+			Assert.True(level.Objects.Entities.SlomotionCircles.SlomotionCircles[0].IsActive);
+			Assert.Equal(at.x < 0 ? TimeManager.SLOMOTION_TIME_SCALE : 1, turret.Scale);
+			Host.Frames(60);
+		}
+	}
+
+	[Fact]
 	public void ABackgroundFollowsTheCameraAtItsSpeed()
 	{
 		var level = PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
@@ -63,19 +82,25 @@ public class JoinTests : HostTest
 	}
 
 	[Fact]
-	public void AHeatmapRecordingARoundWritesOneLinePerSample()
+	public void TheMainScenesHeatmapWritesThePlayersPositionsDuringPlayWhenTheRunEnds()
 	{
-		PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
-		var folder = Path.Combine(Directory.GetParent(Application.dataPath).ToString(), "Heatmaps");
-		var heatmap = new GameObject("Heatmap").AddComponent<Heatmap>();
-		heatmap.sampleInterval = 0.5f;
-		Host.Frames(62);
-		heatmap.gameObject.SetActive(false);
-		var files = Directory.GetFiles(folder, "*.hmp");
-		Assert.Single(files);
-		var lines = File.ReadAllLines(files[0]);
-		// Two samples (at 0.5 s and 1 s) of each of the two players.
-		Assert.Equal(4, lines.Length);
+		var players = PlayRound(EGameMode.FreeForAll, "Canyon", -1, -1).Objects.Entities.PlayerInstances;
+		Host.Hold(0, (int)EInputAction.Horizontal);
+		Host.Hold(1, (int)EInputAction.Horizontal, true);
+		var positions = new HashSet<string>();
+		for (int i = 0; i <= 120; i++)
+		{
+			if (i > 0)
+				Host.Frames(1);
+			for (int p = 0; p < 2; p++)
+				positions.Add(players.IDs[p] + ": " + (Vector2)players.PlayerInstances[p].Player.Root.position);
+		}
+		Host.Quit();
+		var files = Directory.GetFiles(Path.Combine(Directory.GetParent(Application.dataPath).ToString(), "Heatmaps"), "*.hmp");
+		var lines = File.ReadAllLines(Assert.Single(files));
+		// Two seconds of play, a sample of each player every half second.
+		Assert.InRange(lines.Length, 8, 10);
+		Assert.All(lines, line => Assert.Contains(line[..line.LastIndexOf(' ')], positions));
 	}
 
 	[Fact]

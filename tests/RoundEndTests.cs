@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -92,18 +93,22 @@ public class RoundEndTests : HostTest
 	[Fact]
 	public void ALevelThatRestartsOnKillReloadsOnADeath()
 	{
-		var level = PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
-		World.Rounds["Arena"].RestartOnKill = true;
+		var level = PlayRound(EGameMode.FreeForAll, "Duel", -1, -1);
 		var objects = level.Objects;
-		var target = (Vector2)objects.Entities.PlayerInstances.PlayerInstances[1].Player.Root.position;
-		CreateEntity.Bullet(objects, objects.GetClientID(), target + new Vector2(-1.5f, 1), Vector2.right, -1, -1, null, Color.white);
-		for (int i = 0; i < 30 && level.State == LevelState.Playing; i++)
+		var players = objects.Entities.PlayerInstances;
+		var target = (Vector2)players.PlayerInstances[1].Player.Root.position;
+		CreateEntity.Bullet(objects, objects.GetClientID(), target + new Vector2(-1.5f, 1), Vector2.right, players.IDs[0], 0, null, Color.white);
+		var states = new List<LevelState> { level.State };
+		for (int i = 0; i < 600 && (states.Count == 1 || level.State != LevelState.Playing); i++)
+		{
 			Host.Frames(1);
-		Assert.Equal(LevelState.Unloading, level.State);
-		for (int i = 0; i < 600 && level.State != LevelState.Playing; i++)
-			Host.Frames(1);
+			if (states[^1] != level.State)
+				states.Add(level.State);
+		}
+		Assert.Equal(new[] { LevelState.Playing, LevelState.Unloading, LevelState.Loading, LevelState.RoundStarting, LevelState.Playing }, states);
 		Assert.NotSame(objects, level.Objects);
 		Assert.Equal(2, level.Objects.Entities.PlayerHitboxShots.Count);
+		Assert.Contains("Score Text 0: 0", Host.Show());
 	}
 
 	[Fact]

@@ -142,12 +142,14 @@ public class StartTests : HostTest
 		Host.Frames(30);
 		Host.Tap(0, UIHorizontal);
 		Host.Frames(30);
-		Assert.Contains("Level Name: Canyon", Host.Show());
+		Host.Tap(0, UIHorizontal);
+		Host.Frames(30);
+		Assert.Contains("Level Name: Duel", Host.Show());
 		Assert.Equal(selection.ActiveColor, selection.LeftArrow.color);
 		Assert.Equal(selection.DisableColor, selection.RightArrow.color);
 		Host.Tap(0, Submit);
 		Assert.Equal(EGameState.Play, Game.State);
-		Assert.Equal("Canyon", Level.SceneName);
+		Assert.Equal("Duel", Level.SceneName);
 	}
 
 	[Fact]
@@ -184,6 +186,9 @@ public class StartTests : HostTest
 			text = Level.UI?.StartCountdown.CountdownText;
 			if (text != null && text.isActiveAndEnabled && text.text != "" && countdown.LastOrDefault() != text.text)
 				countdown.Add(text.text);
+			// From its spawn on, the player's icons show the shots it holds.
+			if (countdown.Count == 1)
+				Assert.Contains("shots " + Game.Assets.CharacterSettings.StartAmunition, Host.Show());
 		}
 		Assert.Equal(new[] { "0", "30", "60" }, loading);
 		Assert.Equal(new[] { "3", "2", "1", "START" }, countdown);
