@@ -56,7 +56,7 @@ public class JoinTests : HostTest
 		var level = PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
 		var turret = level.Objects.Entities.TuretTimes.LocalTimeScales[0];
 		var player = level.Objects.Entities.PlayerInstances.PlayerInstances[0].Player.RigidBody;
-		// On top of the bounce wall, near the level's origin and far from the turret.
+		// A sphere on top of the bounce wall (near the level's origin, far from the turret), then one beside the turret.
 		foreach (var at in new[] { new Vector2(0, 2), new Vector2(-14, 6) })
 		{
 			player.position = at;

@@ -138,12 +138,12 @@ public class StartTests : HostTest
 		var selection = Object.FindObjectOfType<LevelSelection>();
 		Assert.Contains("Level Name: Arena", Host.Show());
 		Assert.Equal(selection.DisableColor, selection.LeftArrow.color);
-		Host.Tap(0, UIHorizontal);
-		Host.Frames(30);
-		Host.Tap(0, UIHorizontal);
-		Host.Frames(30);
-		Host.Tap(0, UIHorizontal);
-		Host.Frames(30);
+		// One browse more than the list has levels: the last one stays chosen.
+		for (int i = 0; i < 3; i++)
+		{
+			Host.Tap(0, UIHorizontal);
+			Host.Frames(30);
+		}
 		Assert.Contains("Level Name: Duel", Host.Show());
 		Assert.Equal(selection.ActiveColor, selection.LeftArrow.color);
 		Assert.Equal(selection.DisableColor, selection.RightArrow.color);
