@@ -135,6 +135,7 @@ public static class BulletSystem
 						break;
 				}
 			}
+			else position += bullet.Direction * distance;
 
 			// The end point always closes the path with timing 1, even when walls are ignored and
 			// only the start point is missing.
@@ -224,6 +225,8 @@ public static class BulletSystem
 							// the related SoundType values follow BulletvWallDestroy in this
 							// order.
 							EffectSystem.PlaySound (level, SoundType.BulletvWallDestroy + collisionSoundOffset, collision.Position1);
+							if (bullet0.IsDestroyed)
+								break;
 						}
 					}
 				}
@@ -314,6 +317,7 @@ public static class BulletSystem
 					e.BulletID = bullets.IDs[i];
 					events.Add(e);
 					bullet.IsDestroyed = true;
+					break;
 				}
 			}
 

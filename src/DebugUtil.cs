@@ -113,6 +113,6 @@ public static class DebugUtil
     public static void Assert(bool condition, string message, params float[] args)
     {
         if (!condition)
-            Debug.LogError(string.Format(message, args));
+            Debug.LogError(string.Format(message, System.Array.ConvertAll<float, object>(args, arg => arg)));
     }
 }

@@ -9,7 +9,8 @@ public static class Debug_WorldStates
 {
     #region Saving and Loading
     /// <summary>
-    /// Suffix counter for repeated names within the same second; it resets when a name is free.
+    /// Suffix counter for repeated names within the same second; each save counts up from zero past
+    /// the names already taken.
     /// </summary>
     private static int EndIndex = 0;
     public static void SaveToDisk(this FrameCollection worldStates, string name, int maxFrameCount = 0)
@@ -33,14 +34,14 @@ public static class Debug_WorldStates
         string fileName = name + " " + date + ".log";
         string fullPath = Path.Combine(path, fileName);
 
-        if (File.Exists(fullPath))
+        EndIndex = 0;
+        while (File.Exists(fullPath))
         {
             ++EndIndex;
 
             fileName = name + " " + date + "(" + EndIndex.ToString() + ").log";
             fullPath = Path.Combine(path, fileName);
         }
-        else EndIndex = 0;
 
         using (FileStream stream = File.OpenWrite(fullPath))
         {
@@ -92,9 +93,8 @@ public static class Debug_WorldStates
             for (int i = 0; i < fieldInfos.Length; ++i)
             {
                 FieldInfo fieldInfo = fieldInfos[i];
-                // A null public field throws here, because ToString is called on the value
-                // directly.
-                values[i] = fieldInfo.Name + ": " + fieldInfo.GetValue(eventCore).ToString();
+                // A null public field is written as "null", as component values are saved.
+                values[i] = fieldInfo.Name + ": " + (fieldInfo.GetValue(eventCore) ?? "null");
             }
 
             Debug_GameEvent gameEvent = new Debug_GameEvent();

@@ -65,7 +65,7 @@ public class LevelSelection : MonoBehaviour, IState
 
         Index = 0;
         PreviewRoot.anchoredPosition = Vector2.zero;
-        PreviewImage1.sprite = Levels[Index].PreviewImage;
+        PreviewImage1.sprite = _currentLevels[Index].PreviewImage;
         SetUIToLevelIndex();
 
         gameObject.SetActive(true);

@@ -33,7 +33,7 @@ public class BulletTests : HostTest
 	}
 
 	[Fact]
-	public void ABulletPassesAPassWallAndIsDestroyedOnAPlainWallWithTheImpact()
+	public void ABulletPassesAPassWallAndIsDestroyedOnAPlainWallWithTheImpactUnlessWallsAreIgnored()
 	{
 		PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
 		var bullet = Shoot(new Vector2(-8, -1), Vector2.down);
@@ -44,10 +44,23 @@ public class BulletTests : HostTest
 		Assert.Equal(1, Playing(SoundType.BulletvWallDestroy));
 		var impact = Object.FindObjectsOfType<ParticleSystem>().Single(p => p.name.StartsWith("Impact"));
 		Assert.True((impact.transform.position - new Vector3(-8, -9, 0)).magnitude < 0.5f);
+
+		// The assets are shared by every test, so the setting goes back afterwards.
+		Game.Assets.Modifier.BulletWallCollisionType = CollisionType.Ignore;
+		try
+		{
+			var through = Shoot(new Vector2(-5, 0), Vector2.right);
+			Host.Frames(24);
+			Assert.Equal(3, through.Reference.transform.position.x, 3);
+		}
+		finally
+		{
+			Game.Assets.Modifier.BulletWallCollisionType = CollisionType.BounceOrDestroy;
+		}
 	}
 
 	[Fact]
-	public void TwoBulletsMeetingBounceOffEachOtherOrAreDestroyedWithoutBouncesLeft()
+	public void TwoBulletsMeetingBounceOffEachOtherOrAreDestroyedWithoutBouncesLeftAndThenHitNoMore()
 	{
 		PlayRound(EGameMode.FreeForAll, "Arena", -1, -1);
 		var glancing = new[] { Shoot(new Vector2(5, 5), Vector2.right), Shoot(new Vector2(9, 5.1f), Vector2.left) };
@@ -64,6 +77,18 @@ public class BulletTests : HostTest
 		Assert.True(headOn.Reference.transform.position.x < 4);
 		Assert.All(glancing, b => Assert.Equal(Game.Assets.Modifier.BulletBounceCount - 1, b.WallBouncesLeft));
 		Assert.True((glancing[0].Reference.transform.position - glancing[1].Reference.transform.position).magnitude > 3);
+
+		// A spent bullet flies between two others and touches both; the first destroys it, so the
+		// second flies on.
+		var dying = Shoot(new Vector2(5, 3), Vector2.right);
+		dying.WallBouncesLeft = 0;
+		var above = Shoot(new Vector2(5, 3.3f), Vector2.right);
+		var below = Shoot(new Vector2(5, 2.7f), Vector2.right);
+		Host.Frames(1);
+		Assert.Null(dying.Reference);
+		Assert.True(above.Direction.y > 0);
+		Assert.Equal(Vector2.right, below.Direction);
+		Assert.Equal(Game.Assets.Modifier.BulletBounceCount, below.WallBouncesLeft);
 	}
 
 	[Fact]
