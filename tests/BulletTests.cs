@@ -46,6 +46,7 @@ public class BulletTests : HostTest
 		Assert.True((impact.transform.position - new Vector3(-8, -9, 0)).magnitude < 0.5f);
 
 		// The assets are shared by every test, so the setting goes back afterwards.
+		var walls = Game.Assets.Modifier.BulletWallCollisionType;
 		Game.Assets.Modifier.BulletWallCollisionType = CollisionType.Ignore;
 		try
 		{
@@ -55,7 +56,7 @@ public class BulletTests : HostTest
 		}
 		finally
 		{
-			Game.Assets.Modifier.BulletWallCollisionType = CollisionType.BounceOrDestroy;
+			Game.Assets.Modifier.BulletWallCollisionType = walls;
 		}
 	}
 
