@@ -37,7 +37,7 @@ public class BubleTest : MonoBehaviour
 
         for (int i = 0; i < Resolution; i++)
         {
-            Directions[i] = MathUtil.DirectionFromPercent((float)i / (float)Resolution);
+            Directions[i] = MathUtil.DirectionFromPercent((float)i / Resolution);
         }
 
         Mesh.mesh = new Mesh();
@@ -77,7 +77,7 @@ public class BubleTest : MonoBehaviour
     
     private void FetchLenghts()
     {
-        Vector2 point = (Vector2)transform.position;
+        Vector2 point = transform.position;
 
         ContactFilter2D filter = new ContactFilter2D();
         
@@ -124,7 +124,7 @@ public class BubleTest : MonoBehaviour
             
             for (int i = 0; i < Lenghts.Length; i++)
             {
-                Vector2 direction = MathUtil.DirectionFromPercent((float)i / (float)Lenghts.Length);
+                Vector2 direction = MathUtil.DirectionFromPercent((float)i / Lenghts.Length);
                 Gizmos.DrawRay(transform.position, direction * Lenghts[i]);
             }
         }

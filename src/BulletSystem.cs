@@ -13,7 +13,7 @@ public static class BulletSystem
 	{
 		_levelFilter = new ContactFilter2D ();
 		_levelFilter.useTriggers = false;
-		_levelFilter.SetLayerMask ((LayerMask)(1 << LayerMask.NameToLayer ("Level")));
+		_levelFilter.SetLayerMask (1 << LayerMask.NameToLayer ("Level"));
 	}
 
 	public static void UpdateBullets(

@@ -139,7 +139,7 @@ public class Heatmap : MonoBehaviour
 		float[] values = new float[resolution * resolution];
 		float totalValue = 0;
 		int count = 0;
-		int positionCount = (int)positionSamples.Count;
+		int positionCount = positionSamples.Count;
 
 		Bounds heatBounds = bounds;
 		// Padding by 1.5 on each axis keeps samples on the edge from being clipped flat against
@@ -186,7 +186,7 @@ public class Heatmap : MonoBehaviour
 		}
 
 		// count is zero when no sample lands in range, which makes the average infinite or NaN.
-		averageValue = (float)totalValue / count;
+		averageValue = totalValue / count;
 
 		// Pixels at twice the average times clipingPercentage or more map to the hottest colour.
 		float clipValue = averageValue * 2 * clipingPercentage;
