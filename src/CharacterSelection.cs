@@ -147,7 +147,7 @@ public class CharacterSelection : MonoBehaviour, IState
                         Game.PlaySound(SoundType.MenuClick);
                     }
                 }
-                else if (p.DevicePlayer.GetButtonDown(10))
+                else if (p.DevicePlayer.GetButtonDown((int)EInputAction.Cancel))
                 {
                     ui.Reset();
                     p.Reset();
@@ -205,7 +205,7 @@ public class CharacterSelection : MonoBehaviour, IState
                     Game.PlaySound(SoundType.MenuClick);
                 }
             }
-            if (p.GetButtonDown(6))
+            if (p.GetButtonDown((int)EInputAction.Back))
             {
                 Game.ChangeGameState(EGameState.MainMenu, true);
             }

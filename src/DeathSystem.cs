@@ -94,7 +94,7 @@ public static class DeathSystem
 					playerInstance.Character.Arrow.gameObject.SetActive( false );
 					// Slows the dying player's local time. Update restores it to 1 when slow
 					// motion ends.
-					localTimeScale.DefaultTimeScale = 0.2f;
+					localTimeScale.DefaultTimeScale = TimeManager.SLOMOTION_TIME_SCALE;
 
 					// Death costs up to four shots, and the count never goes below zero.
 					shots.ShotsLeft = Mathf.Max( 0, shots.ShotsLeft - 4 );

@@ -137,8 +137,8 @@ public static class Debug_WorldStates
         {
             Entity entity = entities.Entities[entityIndex];
 
-            // Buckets entities by ID modulo 6, matching the six slots in EntityCounts.
-            frame.EntityCounts[entity.ID % 6]++;
+            // Buckets entities by ID modulo Game.ID_CYCLE_COUNT, matching the slots in EntityCounts.
+            frame.EntityCounts[entity.ID % Game.ID_CYCLE_COUNT]++;
 
             Debug_Entity debug_entity = new();
 

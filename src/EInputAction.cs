@@ -1,7 +1,7 @@
 /// <summary>
 /// Rewired action ids, cast to int for the device player's Get calls. The menu ids are the ones
-/// InputHandler and CharacterSelection use as numbers (Start 5, Back 6, Submit 7, UIHorizontal 9,
-/// Cancel 10, UIVertical 13).
+/// InputHandler's ACTION_UI_ constants hold (Start 5, Back 6, Submit 7, UIHorizontal 9, Cancel 10,
+/// UIVertical 13).
 /// </summary>
 public enum EInputAction
 {

@@ -16,10 +16,10 @@ public class Frame
 
     public Debug_GameEvent[] GameEvents;
     /// <summary>
-    /// One counter per bucket of entity ID modulo 6, so the length must stay 6 to match Save and
-    /// Load.
+    /// One counter per bucket of entity ID modulo Game.ID_CYCLE_COUNT, the count that Save and
+    /// Load write and read.
     /// </summary>
-    public int[] EntityCounts = new int[6];
+    public int[] EntityCounts = new int[Game.ID_CYCLE_COUNT];
     public Dictionary<int, Debug_Entity> Entities = new Dictionary<int, Debug_Entity>();
 
     public int previouseEvent = -1;      //-1 means there is no previous event
@@ -37,7 +37,7 @@ public class Frame
         writer.Write(FrameIndex);
         writer.Write(FrameTime);
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Game.ID_CYCLE_COUNT; i++)
             writer.Write(EntityCounts[i]);
 
         writer.Write(Entities.Count);
@@ -64,7 +64,7 @@ public class Frame
         FrameIndex = reader.ReadInt32();
         FrameTime = reader.ReadSingle();
 
-        for (int i = 0; i < 6; i++)
+        for (int i = 0; i < Game.ID_CYCLE_COUNT; i++)
             EntityCounts[i] = reader.ReadInt32();
 
         int count = reader.ReadInt32();

@@ -242,7 +242,7 @@ public class LevelObjects
 	{
 		// All IDs come from one pool, split by the first argument into ranges: 0 local, 1 server,
 		// ClientID+2 players.
-		return this.Entities.Entities.GetFreeID(0, 6);
+		return this.Entities.Entities.GetFreeID(0, Game.ID_CYCLE_COUNT);
 	}
 
 	/// <summary>
@@ -250,7 +250,7 @@ public class LevelObjects
 	/// </summary>
 	public int GetServerID()
 	{
-		return this.Entities.Entities.GetFreeID(1, 6);
+		return this.Entities.Entities.GetFreeID(1, Game.ID_CYCLE_COUNT);
 	}
 
 	/// <summary>
@@ -258,7 +258,7 @@ public class LevelObjects
 	/// </summary>
 	public int GetClientID()
 	{
-		return this.Entities.Entities.GetFreeID(this.ClientID + 2, 6);
+		return this.Entities.Entities.GetFreeID(this.ClientID + 2, Game.ID_CYCLE_COUNT);
 	}
 
 	/// <summary>

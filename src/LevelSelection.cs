@@ -83,7 +83,7 @@ public class LevelSelection : MonoBehaviour, IState
                 SetUIToLevelIndex();
             }
         }
-        else if (uiInput.ActivePlayer.GetButtonDown(9) && Index + 1 < _currentLevels.Length)
+        else if (uiInput.ActivePlayer.GetButtonDown((int)EInputAction.UIHorizontal) && Index + 1 < _currentLevels.Length)
         {
             PreviewImage2.sprite = _currentLevels[Index].PreviewImage;
             PreviewRoot.anchoredPosition = new Vector2(0, 0);
@@ -95,7 +95,7 @@ public class LevelSelection : MonoBehaviour, IState
 
             Game.PlaySound(SoundType.MenuSwipe);
         }
-        else if (uiInput.ActivePlayer.GetNegativeButtonDown(9) && Index > 0)
+        else if (uiInput.ActivePlayer.GetNegativeButtonDown((int)EInputAction.UIHorizontal) && Index > 0)
         {
             PreviewRoot.anchoredPosition = new Vector2(OutOfScreenXOffset, 0);
             PreviewImage2.sprite = _currentLevels[Index].PreviewImage;
@@ -106,7 +106,7 @@ public class LevelSelection : MonoBehaviour, IState
 
             Game.PlaySound(SoundType.MenuSwipe);
         }
-        else if (uiInput.ActivePlayer.GetButtonDown(7))
+        else if (uiInput.ActivePlayer.GetButtonDown((int)EInputAction.Submit))
         {
             // The play state needs the scene name only, so folder and extension are stripped from
             // the stored path.
