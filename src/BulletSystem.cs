@@ -27,10 +27,10 @@ public static class BulletSystem
 		// check for time out 
 		for (int b = 0; b < bullets.Count; b++)
 		{
-			var bullet = bullets.LocalTimeScales[b];
+			var timeScale = bullets.LocalTimeScales[b];
 			// Time is the bullet's local time, so slow motion around it also delays its timeout. A
 			// bullet timed out here is skipped by every later pass.
-			if (bullet.Time > 10)
+			if (timeScale.Time > 10)
 			{
 				var e = Game.Pool.GetGameEvent<BulletSimpleDestroy>();
 				e.BulletID = bullets.IDs[b];
@@ -111,9 +111,9 @@ public static class BulletSystem
 							}
 
 							// destroy
-							var e2 = Game.Pool.GetGameEvent<BulletHitWallEvent>();
-							e2.BulletID = bullets.IDs[b];
-							events.Add(e2);
+							var hitWallEvent = Game.Pool.GetGameEvent<BulletHitWallEvent>();
+							hitWallEvent.BulletID = bullets.IDs[b];
+							events.Add(hitWallEvent);
 							bullet.IsDestroyed = true;
 							EffectSystem.PlaySound (level, SoundType.BulletvWallDestroy, position);
 							collided = true;

@@ -94,10 +94,10 @@ public static class CameraSystem
         float verticalCmearHeight = width / coamAspect;
 
         // Find max height of screen
-        float height2 = Mathf.Max(verticalCmearHeight, height) / 2f;
+        float halfHeight = Mathf.Max(verticalCmearHeight, height) / 2f;
 
         // Create new bounds from camere aspect ratio
-        Bounds newCameraBounds = new Bounds(position, new Vector3(coamAspect * height2, height2) * 2f);
+        Bounds newCameraBounds = new Bounds(position, new Vector3(coamAspect * halfHeight, halfHeight) * 2f);
 
         // Compare bound with max bounds and adjust if outside
         MoveBound(ref newCameraBounds, setting.MaxBounds);
@@ -117,7 +117,7 @@ public static class CameraSystem
         camera.orthographicSize =
             Mathf.SmoothDamp(
                 camera.orthographicSize,
-                height2,
+                halfHeight,
                 ref velocity.OrthographicVelocity,
                 setting.smoothness);
     }

@@ -198,10 +198,10 @@ public class CharacterSelection : MonoBehaviour, IState
                 {
                     // Starting from Length makes the search wrap to index 0, giving the lowest
                     // free skin; it throws if every skin is taken.
-                    int ski = NextFreeSkin(freeSkin.Length);
+                    int skinID = NextFreeSkin(freeSkin.Length);
                     PlayerSelections[newPlayerID].DevicePlayer = p;
-                    PlayerSelections[newPlayerID].SkinID = ski;
-                    SelectionUI[newPlayerID].DisplaySkin(ski);
+                    PlayerSelections[newPlayerID].SkinID = skinID;
+                    SelectionUI[newPlayerID].DisplaySkin(skinID);
                     Game.PlaySound(SoundType.MenuClick);
                 }
             }

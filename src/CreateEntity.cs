@@ -66,14 +66,14 @@ public static class CreateEntity
     /// </summary>
     public static Entity LocalPlayer(LevelObjects level, int id, PlayerSetting setting, Vector3 position)
     {
-        PlayerSkin player = Game.Pool.GetComponent<PlayerSkin>();
-        player.Character = Game.Assets.PlayerSkins[setting.SkinID];
-        player.Team = Game.Assets.TeamSkins[setting.TeamID];
+        PlayerSkin skin = Game.Pool.GetComponent<PlayerSkin>();
+        skin.Character = Game.Assets.PlayerSkins[setting.SkinID];
+        skin.Team = Game.Assets.TeamSkins[setting.TeamID];
 
         CharacterSettings charSettings = Game.Assets.CharacterSettings;
 
         PlayerReferences playerReferences = UnityEngine.Object.Instantiate(Game.Assets.PlayerPrefab, position, Quaternion.identity);
-        CharacterReferences characterReferences = UnityEngine.Object.Instantiate(player.Character.CharacterPrefab, playerReferences.Root);
+        CharacterReferences characterReferences = UnityEngine.Object.Instantiate(skin.Character.CharacterPrefab, playerReferences.Root);
         // Centres the character on the player root, whatever offset the character prefab was saved
         // with.
         characterReferences.transform.localPosition = Vector3.zero;
@@ -86,7 +86,7 @@ public static class CreateEntity
         teamID.ID = setting.TeamID;
 
         // This runs after TeamID is set, because ApplyTeamID is given teamID.ID.
-        PlayerSystem.SetSkin(characterReferences, player.Character);
+        PlayerSystem.SetSkin(characterReferences, skin.Character);
         PlayerSystem.ApplyTeamID(instance, teamID.ID);
 
         LocalInput localInput = Game.Pool.GetComponent<LocalInput>();
@@ -114,7 +114,7 @@ public static class CreateEntity
         collision.Collider = playerReferences.Collider;
 
         PlayerAnimation animation = Game.Pool.GetComponent<PlayerAnimation>();
-        animation.Settings = player.Character.AnimationSettings;
+        animation.Settings = skin.Character.AnimationSettings;
 
 
         Shots shots = Game.Pool.GetComponent<Shots>();
@@ -146,7 +146,7 @@ public static class CreateEntity
         // The registration order of components decides which one GetComponent finds first when
         // types overlap.
         Entity entity = level.Entities.AddEntity(id, instance, teamID, localInput, playerHitbox, cameraTarget, playerState,
-            movement, tp, collision, animation, shots, death, player, kills, trigger, slomotionCircle, time, slomotionAnimation);
+            movement, tp, collision, animation, shots, death, skin, kills, trigger, slomotionCircle, time, slomotionAnimation);
 
         // PlayerDeath is added but disabled right away, so the new player is alive and stays out
         // of the death tuples. Enabling it later puts the player into them without adding a new

@@ -33,7 +33,7 @@ public static class DeathSystem
 					var shots = playerEntity.GetComponent<Shots>();
 					var localTimeScale = playerEntity.GetComponent<LocalTimeScale>();
 					var playerMovement = playerEntity.GetComponent<PlayerMovement>();
-					var playerSkin = playerEntity.GetComponent<PlayerSkin>().Character;
+					var characterSkin = playerEntity.GetComponent<PlayerSkin>().Character;
 					var playerSettings = Game.Assets.CharacterSettings;
 
 					var bullet = bulletEntity.GetComponent<Bullet>();
@@ -87,8 +87,8 @@ public static class DeathSystem
 						playerDeath.DeadParts [i] = go;
 					}
 
-					if(playerSkin.DeathParticleType != ParticleType.None)
-						EffectSystem.PlayParticle( level, playerSkin.DeathParticleType, playerInstance.Player.Root.position);
+					if(characterSkin.DeathParticleType != ParticleType.None)
+						EffectSystem.PlayParticle( level, characterSkin.DeathParticleType, playerInstance.Player.Root.position);
 
 					playerInstance.Player.Root.gameObject.SetActive( false );
 					playerInstance.Character.Arrow.gameObject.SetActive( false );
@@ -115,7 +115,7 @@ public static class DeathSystem
 						shots.CarryingBallID = -1;
 					}
 
-					EffectSystem.PlaySound( level, playerSkin.DeathSound, playerInstance.Player.Root.position);
+					EffectSystem.PlaySound( level, characterSkin.DeathSound, playerInstance.Player.Root.position);
 					CameraSystem.ApplyScreenshake( level.MainCamera, Game.Assets.PlayerDeathScreenshake);
 					// The bullet entity is removed last because the impulse above still reads its
 					// position and direction.

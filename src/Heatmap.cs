@@ -116,23 +116,23 @@ public class Heatmap : MonoBehaviour
 	void DisplayHeatmap()
 	{
 		//calculate heat for each pixel
-		int _maskSize = MaskSize * 2 + 1;
+		int maskLength = MaskSize * 2 + 1;
 
-		Mask = new float[_maskSize, _maskSize];
-		float _maxValue = new Vector2(MaskSize, 0).magnitude;
+		Mask = new float[maskLength, maskLength];
+		float maxValue = new Vector2(MaskSize, 0).magnitude;
 
 		for (int i = -MaskSize; i <= MaskSize; ++i)
 		{
 			for (int j = -MaskSize; j <= MaskSize; ++j)
 			{
-				float __value = new Vector2(i, j).magnitude;
-				__value *= -1;
-				__value += _maxValue;
+				float weight = new Vector2(i, j).magnitude;
+				weight *= -1;
+				weight += maxValue;
 
-				if (__value < 0)
-					__value = 0;
+				if (weight < 0)
+					weight = 0;
 
-				Mask[i + MaskSize, j + MaskSize] = __value;
+				Mask[i + MaskSize, j + MaskSize] = weight;
 			}
 		}
 
@@ -168,18 +168,18 @@ public class Heatmap : MonoBehaviour
 
 					if (newJ < 0 || newJ >= resolution) continue;
 
-					int _id = newI + newJ * resolution;
+					int pixelIndex = newI + newJ * resolution;
 
 					// count tracks pixels touched at least once, used as the divisor for the
 					// average.
-					if (values[_id] == 0)
+					if (values[pixelIndex] == 0)
 						count++;
 
-					float _value = positionSamples[i].interval;
+					float weightedInterval = positionSamples[i].interval;
 
-					_value *= Mask[i2 + MaskSize, j2 + MaskSize];
+					weightedInterval *= Mask[i2 + MaskSize, j2 + MaskSize];
 
-					values[_id] += _value;
+					values[pixelIndex] += weightedInterval;
 					totalValue += positionSamples[i].interval;
 				}
 			}

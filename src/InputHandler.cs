@@ -48,7 +48,7 @@ public static class InputHandler
 	/// This is the square of MIN_MOUSEMOVEMENT and must be kept in step with it, because it is
 	/// compared against a squared distance.
 	/// </summary>
-	private const float MIN_MOUSEMOVEMENT_SQRT = 9;
+	private const float MIN_MOUSEMOVEMENT_SQR = 9;
 
 	private const int ACTION_UI_START = 5;
 	private const int ACTION_UI_BACK = 6;
@@ -124,7 +124,7 @@ public static class InputHandler
 
 		// Mouse mode starts only after the mouse moves more than 3 pixels or a mouse button is
 		// pressed. Small jitter keeps the current mode.
-		bool isAnyMousePressed = mouseSqrMouvement > MIN_MOUSEMOVEMENT_SQRT;
+		bool isAnyMousePressed = mouseSqrMouvement > MIN_MOUSEMOVEMENT_SQR;
 		isAnyMousePressed |= uiInput.MouseDown;
 		isAnyMousePressed |= uiInput.MouseUp;
 

@@ -137,25 +137,25 @@ public class Level
 			// and are removed when it unloads.
 			SceneManager.SetActiveScene(scene);
 			GameObject[] rootGameObjects = scene.GetRootGameObjects();
-			LevelReferences levels = null;
+			LevelReferences levelReferences = null;
 			for (int i = 0; i < rootGameObjects.Length; i++)
 			{
-				levels = rootGameObjects[i].GetComponent<LevelReferences>();
-				if (levels != null)
+				levelReferences = rootGameObjects[i].GetComponent<LevelReferences>();
+				if (levelReferences != null)
 				{
 					break;
 				}
 			}
 			// Only root objects are searched; LevelReferences must sit on a root GameObject of the
 			// level scene.
-			DebugUtil.Assert(levels != null, "No LevelReferences found in scene {0}", scene.name);
+			DebugUtil.Assert(levelReferences != null, "No LevelReferences found in scene {0}", scene.name);
 
 			// initialize level objects
 			switch (this.Mode)
 			{
 				case LevelMode.Local:
 					State = LevelState.RoundStarting;
-					Transitions = LocalRoundStart(levels);
+					Transitions = LocalRoundStart(levelReferences);
 					break;
 				default:
 					Debug.LogError("Mode transition not implemented");

@@ -193,12 +193,12 @@ public class LevelObjects
 		return id;
 	}
 
-	public Vector3 GetBestSpawnPosition(int id)
+	public Vector3 GetBestSpawnPosition(int teamID)
 	{
 		PlayerInstanceList playerInstances = this.Entities.PlayerInstances;
 		// Spawn points with ID -1 are open to every team; the others only to the team with the
 		// matching ID. At least one must match, or indexing fails.
-		SpawnPoint[] availableSpawnpoints = Spawnpoints.Where((s) => s.ID == -1 || s.ID == id).ToArray();
+		SpawnPoint[] availableSpawnpoints = Spawnpoints.Where((s) => s.ID == -1 || s.ID == teamID).ToArray();
 		if (playerInstances.Count == 0)
 		{
 			// With no players yet, a random valid point is chosen.

@@ -37,8 +37,8 @@ public class PlayerJump : IGameEvent
                 // Only mid-air jumps emit the burst. Ground, wall and ledge jumps still fall
                 // through to the sound below.
                 case JumpType.Air:
-                    var assets = Game.Assets.AnimationsSettings;
-                    playerRefernces.AirJump.Emit(assets.AirJumpBurstSize);
+                    var animationSettings = Game.Assets.AnimationsSettings;
+                    playerRefernces.AirJump.Emit(animationSettings.AirJumpBurstSize);
                     break;
                 default:
                     // Any JumpType value outside the four named members lands here and throws, so

@@ -39,10 +39,10 @@ public static class TimeManager
 
             if (circle.IsActive != isTouching)
             {
-                var formEvent = Game.Pool.GetGameEvent<SlomotionCircleChangeEvent>();
-                formEvent.EntityID = slomos.IDs[i];
-                formEvent.isActive = isTouching;
-                events.Add(formEvent);
+                var changeEvent = Game.Pool.GetGameEvent<SlomotionCircleChangeEvent>();
+                changeEvent.EntityID = slomos.IDs[i];
+                changeEvent.isActive = isTouching;
+                events.Add(changeEvent);
             }
 
             // Animate Scale of CircleObject
@@ -77,8 +77,8 @@ public static class TimeManager
             for (int j = 0; j < circles.Count; j++)
             {
                 SlomotionCircle circle = circles.SlomotionCircles[j];
-                var distance = (circle.Transform.position - timeScale.Position).sqrMagnitude;
-                isTouching |= distance <= SLOMO_RADIUS_SQR && circle.IsActive;
+                var sqrDistance = (circle.Transform.position - timeScale.Position).sqrMagnitude;
+                isTouching |= sqrDistance <= SLOMO_RADIUS_SQR && circle.IsActive;
             }
 
             // Create event, if local time scale has to be altered

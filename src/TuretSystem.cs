@@ -20,12 +20,12 @@ public static class TuretSystem
                 // time 4.3 sets NextShot to 6, not 6.3.
                 turet.NextShot = turet.NextShot + turet.Reference.ShotInterval;
 
-                var bse = Game.Pool.GetGameEvent<BulletShootEvent>();
+                var shot = Game.Pool.GetGameEvent<BulletShootEvent>();
                 // ShooterID -1 marks a bullet with no player shooter.
-                bse.ShooterID = -1;
-                bse.Position = turet.Reference.transform.position;
-                bse.Direction = turet.Reference.transform.up;
-                events.Add(bse);
+                shot.ShooterID = -1;
+                shot.Position = turet.Reference.transform.position;
+                shot.Direction = turet.Reference.transform.up;
+                events.Add(shot);
             }
         }
     }
